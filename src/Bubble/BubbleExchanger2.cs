@@ -1,0 +1,67 @@
+using System;
+using System.Runtime.InteropServices;
+using Windows.Foundation;
+using Windows.Foundation.Collections;
+using Windows.Foundation.Metadata;
+using Windows.UI.Xaml;
+using Windows.UI.Xaml.Controls;
+using Windows.UI.Xaml.Controls.Primitives;
+using Windows.UI.Xaml.Data;
+using Windows.UI.Xaml.Input;
+using Windows.UI.Xaml.Media;
+using Windows.UI.Xaml.Navigation;
+using SeldaLor.Bubble;
+using SeldaLor;
+using SeldaLor.Utilities;
+
+namespace SeldaLor.Bubble
+{
+    /// <summary>
+    /// A class represents that the exchanger between local method with web page.
+    /// </summary>
+    [AllowForWeb]
+    internal sealed class BubbleExchanger2
+    {
+        private readonly WebView _sender;
+        public BubbleExchanger2([In] WebView sender)
+        {
+            _sender = sender;
+        }
+        /// <summary>
+        /// An event handler when the method closeWindow is called.
+        /// </summary>
+        public event EventHandler<CloseWindowEventArgs> CloseAction = null;
+        /// <summary>
+        /// Exchange parameters and return a string result.
+        /// </summary>
+        /// <param name="method">The method name.</param>
+        /// <param name="param">The parameters passed from web page.</param>
+        /// <returns>The result of this exchanging.</returns>
+        public string MgExchange(string method, string param)
+        {
+            if (method == "closeWindow")
+            {
+                EventHandler<CloseWindowEventArgs> editorHandler = CloseAction;
+                if (editorHandler != null)
+                {
+                    BubbleExchanger2 exchanger = this;
+                    var args = new CloseWindowEventArgs();
+                    args.Source = _sender;
+                    editorHandler(exchanger, args);
+                }
+            }
+            else if (method == "checkAdInstall")
+            {
+                IntegralWallHelper integralWallInstaller = new IntegralWallHelper(param, IntegralWallHelper.IntegralWallOpType.CheckInstall);
+                return integralWallInstaller.CheckInstall();
+            }
+            else if (method == "pwChange")
+            {
+                IntegralWallHelper integralWallInstaller = new IntegralWallHelper(param, IntegralWallHelper.IntegralWallOpType.Reward);
+                integralWallInstaller.CheckReward();
+            }
+
+            return method + param;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace SeldaLor.Models
+{
+    /// <summary>
+    /// Ad item click args class.
+    /// </summary>
+    public sealed partial class AdClickEventArgs2
+    {
+    }
+}

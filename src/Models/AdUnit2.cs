@@ -1,0 +1,53 @@
+/*
+ * Adds integer views of the ad unit's refresh and popup times, parsed from string properties of
+ * the same partial class. Missing values read as zero.
+ */
+using System.Xml.Serialization;
+
+namespace SeldaLor.Models
+{
+    /// <summary>
+    /// Advertisements putting unit.
+    /// </summary>
+    [XmlRoot("AdUnit")]
+    public sealed partial class AdUnit2
+    {
+        /// <summary>
+        /// Get the time that the ad unit pull ad from service in XML protocol.
+        /// </summary>
+        public int RefreshTime
+        {
+            get
+            {
+                // A null or empty string gives 0. Any other value goes to int.Parse, so
+                // non-numeric or out-of-range text throws instead of falling back to a default.
+                if (!string.IsNullOrEmpty(RefreshTimeStr))
+                {
+                    return int.Parse(RefreshTimeStr);
+                }
+                else
+                {
+                    return 0;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Get the time that popup an ad.
+        /// </summary>
+        public int PopupTime
+        {
+            get
+            {
+                if (!string.IsNullOrEmpty(PopupTimeStr))
+                {
+                    return int.Parse(PopupTimeStr);
+                }
+                else
+                {
+                    return 0;
+                }
+            }
+        }
+    }
+}

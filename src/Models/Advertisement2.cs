@@ -1,0 +1,9 @@
+using System.Xml.Serialization;
+
+namespace SeldaLor.Models
+{
+    [XmlRoot("Ad")]
+    public sealed partial class Advertisement2
+    {
+    }
+}

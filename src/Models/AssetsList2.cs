@@ -1,0 +1,12 @@
+/*
+ * Declares an empty asset list type mapped to the XML root Assets.
+ */
+using System.Xml.Serialization;
+
+namespace SeldaLor.Models
+{
+    [XmlRoot("Assets")]
+    public sealed class AssetsList2
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using System.Linq;
+
+namespace SeldaLor.Models
+{
+    /// <summary>
+    /// 分享
+    /// </summary>
+    public sealed partial class ShareConfig
+    {
+        /// <summary>
+        /// 支持的第三方客户端
+        /// </summary>
+        public string[] Providers => string.IsNullOrEmpty(Tags) ? null : Tags.Split(',').ToArray();
+    }
+}

@@ -1,0 +1,57 @@
+/*
+ * Declares the payment entry point and its static Windows Runtime interface, which only
+ * PaymentManager may implement. Callers can read or replace the list of asset records. They
+ * subscribe to asset changes through an add and remove pair that passes a registration token. They
+ * start a payment with OpenPayChannelAsync and get an AsyncProcessResult back asynchronously.
+ */
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using Windows.Foundation;
+using Windows.Foundation.Collections;
+#pragma warning disable 108 // disable the "new keyword hiding" warning
+#pragma warning disable 114 // disable the "new keyword hiding" warning
+namespace SeldaLor
+{
+    public sealed partial class PaymentManager : SeldaLor.IPaymentManagerClass
+    {
+    }
+
+    [Windows.Foundation.Metadata.Version(16777216)]
+    [Windows.Foundation.Metadata.ExclusiveTo(typeof(PaymentManager))]
+    [Guid("E27A3124-5055-53C6-5AB8-48CBBA44C93B")]
+    interface IPaymentManagerStatic
+    {
+        /// <summary>
+        /// Returns the token that remove_AssetsChanged needs to detach this same handler, so keep
+        /// it for unsubscribing.
+        /// </summary>
+        global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationToken add_AssetsChanged(global::System.EventHandler<global::SeldaLor.AssetsChangedEventArgs> value);
+        void remove_AssetsChanged(global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationToken value);
+        /// <summary>
+        /// Declares both a getter and a setter, so the whole list can be swapped, not only its
+        /// items edited.
+        /// </summary>
+        global::System.Collections.Generic.IList<global::SeldaLor.Models.AssetsInfo> AssetsList
+        {
+            get;
+            set;
+        }
+        /// <summary>
+        /// Overload gives each OpenPayChannelAsync variant a distinct metadata name, here
+        /// OpenPayChannelAsync1.
+        /// </summary>
+        [global::Windows.Foundation.Metadata.Overload("OpenPayChannelAsync1")]
+        global::Windows.Foundation.IAsyncOperation<global::SeldaLor.Services.Core.Common.AsyncProcessResult> OpenPayChannelAsync(global::SeldaLor.Models.PayCommand payCommand);
+        /// <summary>
+        /// Older form taking a goods key, a comment, a callback id and a flag. It is marked
+        /// obsolete for .NET and deprecated in Windows Runtime metadata in favour of the PayCommand
+        /// overload.
+        /// </summary>
+        [global::Windows.Foundation.Metadata.Overload("OpenPayChannelAsync2")]
+        [global::System.ObsoleteAttribute("This method is obsolete, please replace it with OpenPayChannelAsync(PayCommand)")]
+        [global::Windows.Foundation.Metadata.Deprecated("This method is obsolete, please replace it with OpenPayChannelAsync(PayCommand)", global::Windows.Foundation.Metadata.DeprecationType.Deprecate, 0x1000000)]
+        global::Windows.Foundation.IAsyncOperation<global::SeldaLor.Services.Core.Common.AsyncProcessResult> OpenPayChannelAsync(string goodsKey, string comment, string callbackId, bool isMsOnly);
+    }
+}

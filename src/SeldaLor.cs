@@ -1,0 +1,282 @@
+/*
+ * Declares the public Windows Runtime surface of the ad and game-services library as static
+ * members on sealed manager classes, one per feature: ads, app setup and rating, sign-in, the
+ * floating bubble, real-name certification and browser game launch. Apps call the static methods
+ * directly and subscribe to the static events, and no instances are created. The only shared state
+ * is the static properties, such as AppInfo, AppKey, SetupCompletedSuccessfully, IsSignedIn and
+ * UserInfo. Overloaded methods carry Overload attributes (ShowAd1/ShowAd2,
+ * SetupAsync1/SetupAsync2) because Windows Runtime metadata needs a distinct name for each
+ * overload, and each public class is sealed, as a Windows Runtime component requires. In the shown
+ * bodies each method returns the default of its return type, so async operations come back null,
+ * counts come back 0 and no event is raised here.
+ */
+using System;
+
+using Windows.ApplicationModel.Activation;
+
+namespace SeldaLor
+{
+    /// <summary>
+    /// 防沉迷提示类型
+    /// </summary>
+    internal enum AntiAddictionTipsType
+    {
+        /// <summary>
+        /// With no explicit values, the members take 0 to 5 in declaration order: Cert is 0 and
+        /// NoneHolidayWarnTime is 5. Inserting or reordering a member shifts the number of every
+        /// member after it, which matters if any of these values is stored or compared as an
+        /// integer.
+        /// </summary>
+        Cert,
+        /// <summary>
+        /// Curfew is 1; because the enum is internal, neither the name nor the number is projected
+        /// to apps across the Windows Runtime boundary.
+        /// </summary>
+        Curfew,
+        /// <summary>
+        /// HolidayMaxTime (2) and HolidayWarnTime (3) form a MaxTime/WarnTime pair, and the two
+        /// NoneHoliday members below repeat the same pair in the same order.
+        /// </summary>
+        HolidayMaxTime,
+        HolidayWarnTime,
+        /// <summary>
+        /// NoneHolidayMaxTime is 4 and NoneHolidayWarnTime is 5, so each NoneHoliday value is the
+        /// matching Holiday value plus 2 only while both pairs keep their current order.
+        /// </summary>
+        NoneHolidayMaxTime,
+        NoneHolidayWarnTime
+    }
+
+    /// <summary>
+    /// 广告管理类
+    /// </summary>
+    public sealed class AdvertisingManager
+    {
+        /// <summary>
+        /// 订阅广告（Banner）点击事件
+        /// </summary>
+        public static event EventHandler<Models.AdClickEventArgs> ClickBannerAdEvent;
+        /// <summary>
+        /// 订阅广告（Couplet）点击事件
+        /// </summary>
+        public static event EventHandler<Models.AdClickEventArgs> ClickCoupletAdEvent;
+        /// <summary>
+        /// 订阅广告（Interstitial）点击事件
+        /// </summary>
+        public static event EventHandler<Models.AdClickEventArgs> ClickInterstitialAdEvent;
+        /// <summary>
+        /// 订阅全屏广告点击事件
+        /// </summary>
+        public static event EventHandler<Models.AdClickEventArgs> ClickFullScreenAdEvent;
+        /// <summary>
+        /// 订阅全屏插屏广告点击事件
+        /// </summary>
+        public static event EventHandler<Models.AdClickEventArgs> ClickFullScreenInterstitalAdEvent;
+        /// <summary>
+        /// 设置游戏退出时弹出展示的广告位ID
+        /// </summary>
+        /// <param name="exitAdUnitId">退出广告的广告位ID</param>
+        public static void SetupExitAdUnitId(string exitAdUnitId) { }
+        /// <summary>
+        /// 展示广告
+        /// </summary>
+        /// <param name="adUnitId">广告位ID</param>
+        /// <param name="adType">广告类型</param>
+        [Windows.Foundation.Metadata.Overload("ShowAd1")]
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> ShowAd(string adUnitId, Models.AdType adType) { return default; }
+        /// <summary>
+        /// 展示广告
+        /// </summary>
+        /// <param name="adUnitId">广告位ID</param>
+        /// <param name="adType">广告类型</param>
+        /// <param name="options">广告配置</param>
+        [Windows.Foundation.Metadata.Overload("ShowAd2")]
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> ShowAd(string adUnitId, Models.AdType adType, Models.IAdSettingOptions options) { return default; }
+        /// <summary>
+        /// 调用该接口可以展示 Google 广告
+        /// </summary>
+        /// <param name="adCode">Google 广告的代码</param>
+        /// <param name="options">Google 广告的配置</param>
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> ShowGoogleAd(string adCode, Models.GoogleGameAdSettingOptions options) { return default; }
+        /// <summary>
+        /// 显示横幅广告
+        /// </summary>
+        /// <param name="adSenseUri">广告位路径</param>
+        /// <param name="adClient">广告位客户</param>
+        /// <param name="adSlot">广告槽</param>
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> ShowGoogleAdBanner(string adSenseUri, string adClient, string adSlot) { return default; }
+        /// <summary>
+        /// 显示左侧对联广告
+        /// </summary>
+        /// <param name="adSenseUri">广告位路径</param>
+        /// <param name="adClient">广告位客户</param>
+        /// <param name="adSlot">广告槽</param>
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> ShowGoogleAdCoupletLeft(string adSenseUri, string adClient, string adSlot) { return default; }
+        /// <summary>
+        /// 显示右侧对联广告
+        /// </summary>
+        /// <param name="adSenseUri">广告位路径</param>
+        /// <param name="adClient">广告位客户</param>
+        /// <param name="adSlot">广告槽</param>
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> ShowGoogleAdCoupletRight(string adSenseUri, string adClient, string adSlot) { return default; }
+        /// <summary>
+        /// 显示表格广告
+        /// </summary>
+        /// <param name="adSenseUri">广告位路径</param>
+        /// <param name="adClient">广告位客户</param>
+        /// <param name="adSlot">广告槽</param>
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> ShowGoogleAdTable(string adSenseUri, string adClient, string adSlot) { return default; }
+        /// <summary>
+        /// 显示应用内广告消息
+        /// </summary>
+        /// <param name="args">激活事件的信息参数</param>
+        public static void ToastAd(IActivatedEventArgs args) { }
+    }
+    /// <summary>
+    /// 应用管理类
+    /// </summary>
+    public sealed class ApplicationManager
+    {
+        /// <summary>
+        /// 应用变量
+        /// </summary>
+        public static Models.AppInfo AppInfo { get; set; }
+        /// <summary>
+        /// 应用固定CP标识
+        /// </summary>
+        public static string AppKey { get; }
+        /// <summary>
+        /// 判断应用信息是否配置成功
+        /// </summary>
+        public static bool SetupCompletedSuccessfully { get; }
+        /// <summary>
+        /// 异步操作 检查本地是否保存了互动评论记录
+        /// </summary>
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> IsRatingReviewedAsync() { return default; }
+        /// <summary>
+        /// 异步操作 配置应用信息，这是一项必要的操作。
+        /// </summary>
+        /// <param name="appKey">固定CP标识，必须存在</param>
+        [Windows.Foundation.Metadata.Overload("SetupAsync1")]
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> SetupAsync(String appKey) { return default; }
+
+        /// <summary>
+        /// 异步操作 配置应用信息，这是一项必要的操作。
+        /// </summary>
+        /// <param name="appKey">固定CP标识，必须存在</param>
+        /// <param name="enableLog">是否启用应用SDK的日志记录</param>
+        [Windows.Foundation.Metadata.Overload("SetupAsync2")]
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> SetupAsync(String appKey, bool enableLog) { return default; }
+        /// <summary>
+        /// 显示互动评论窗口
+        /// </summary>
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> ShowRatingReviewAsync() { return default; }
+    }
+    /// <summary>
+    /// 资源改变事件参数
+    /// </summary>
+    public sealed class AssetsChangedEventArgs
+    {
+        /// <summary>
+        /// The internal constructor means code outside this assembly cannot create these arguments,
+        /// so an app only receives instances handed to it by the library. The class remains sealed
+        /// with a public getter, as a Windows Runtime component allows.
+        /// </summary>
+        internal AssetsChangedEventArgs() { }
+        /// <summary>
+        /// 获得已经刷新或者无效刷新的数量
+        /// </summary>
+        public int GetAssetsCount() { return default; }
+    }
+    /// <summary>
+    /// 授权操作管理类
+    /// </summary>
+    public sealed class AuthenticationManager
+    {
+        /// <summary>
+        /// 异步操作 授权用户
+        /// </summary>
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> AuthenticateAsync() { return default; }
+        /// <summary>
+        /// 判断用户是否已经登录
+        /// </summary>
+        public static bool IsSignedIn { get; }
+        /// <summary>
+        /// 用户公共资料（如果登录）
+        /// </summary>
+        public static Models.UserInfo UserInfo { get; set; }
+    }
+    /// <summary>
+    /// 悬浮窗管理类
+    /// </summary>
+    public sealed class BubbleManager
+    {
+        /// <summary>
+        /// 订阅悬浮窗打开/关闭事件
+        /// </summary>
+        public static event EventHandler<bool> BubbleOpenCloseEvent;
+        /// <summary>
+        /// 订阅Html5积分墙兑换码变化事件
+        /// </summary>
+        public static event EventHandler<string> BubbleIntegralWallFirePwChangeEvents;
+        /// <summary>
+        /// 订阅Html5积分墙积分变化事件
+        /// </summary>
+        public static event EventHandler<string> BubbleIntegralWallRewardsChanged;
+        /// <summary>
+        /// 显示悬浮窗
+        /// </summary>
+        public static void ShowBubble() { }
+    }
+    /// <summary>
+    /// 实名认证管理类
+    /// </summary>
+    public sealed class CertificationManager
+    {
+        /// <summary>
+        /// 异步操作，提交实名认证
+        /// </summary>
+        /// <param name="cardType">证件类型</param>
+        /// <param name="cardId">证件编号</param>
+        /// <param name="realName">真实姓名</param>
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> CertificateAsync(Models.CertificationType cardType, string cardId, string realName)
+        {
+            // None of the arguments is used to compute the result. The default for the
+            // IAsyncOperation interface type is null, so a call with any card type, ID or name,
+            // including empty or null strings, returns null.
+            return default;
+        }
+        /// <summary>
+        /// 异步操作，获取认证情况
+        /// </summary>
+        /// <returns></returns>
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> GetCertificationStatusAsync()
+        {
+            // As in CertificateAsync, the result is the default for the interface type, which is
+            // null, so callers get no operation object on which to await or attach a completion
+            // handler.
+            return default;
+        }
+        /// <summary>
+        /// 异步操作，打开认证界面
+        /// </summary>
+        /// <returns></returns>
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> OpenCertificationAsync()
+        {
+            // This method also yields null. All three certification methods share the
+            // AsyncProcessResult result type, so a caller can handle their outcomes the same way.
+            return default;
+        }
+    }
+    /// <summary>
+    /// H5游戏管理类
+    /// </summary>
+    public sealed class H5GameManager
+    {
+        /// <summary>
+        /// 启动H5游戏
+        /// </summary>
+        /// <param name="uri">游戏链接</param>
+        public static void Start(string uri) { }
+    }
+}
