@@ -180,7 +180,7 @@ namespace SeldaLor
             }
             // The list starts empty, so a failed request or a Tag of another type still assigns an
             // empty array instead of keeping the previous list.
-            List<ThirdLoginInfo2> list = new List<ThirdLoginInfo2>();
+            List<ThirdLoginInfo> list = new List<ThirdLoginInfo>();
             MInitialization miracleServer = new MInitialization();
             var response = await miracleServer.InitLanguageAsync().ConfigureAwait(false);
             if (response.ReturnValue)
@@ -193,7 +193,7 @@ namespace SeldaLor
                         // Only the provider whose Id is exactly "Phone" is marked as the mobile
                         // provider.
                         bool isPhone = item.Id == "Phone";
-                        ThirdLoginInfo2 info = new ThirdLoginInfo2()
+                        ThirdLoginInfo info = new ThirdLoginInfo()
                         {
                             Id = item.Id,
                             IsMobileProvider = isPhone,
@@ -209,7 +209,7 @@ namespace SeldaLor
             AppInfo.ThirdLoginList = list.ToArray();
         }
 
-        public static Models.AppInfo2 AppInfo { get; [param: In] set; }
+        public static Models.AppInfo AppInfo { get; [param: In] set; }
 
         /// <summary>
         /// A null AppInfo, a null Token or an empty token Id all give false.
@@ -227,5 +227,12 @@ namespace SeldaLor
             get => DeviceInfo.Info.UiLanguage;
             set => DeviceInfo.Info.UiLanguage = value;
         }
+    }
+
+    [global::Windows.Foundation.Metadata.Version(16777216)]
+    [global::Windows.Foundation.Metadata.ExclusiveTo(typeof(AppManager))]
+    [global::System.Runtime.InteropServices.Guid("D1D2BABF-4CCE-4157-8C6E-A447698B2966")]
+    interface IApplicationManagerClass
+    {
     }
 }

@@ -8,9 +8,9 @@ namespace SeldaLor
     using System.Linq;
     using System.Collections.Generic;
 
-    internal sealed partial class AssetsChangedEventArgs2 : IAssetsChangedEventArgsClass
+    public sealed partial class AssetsChangedEventArgs : IAssetsChangedEventArgsClass
     {
-        internal AssetsChangedEventArgs2(IEnumerable<AssetsInfo2> assets, int eventType)
+        internal AssetsChangedEventArgs(IEnumerable<AssetsInfo> assets, int eventType)
         {
             this.Assets = assets ?? throw new System.ArgumentNullException("assets");
             this.EventType = eventType;
@@ -21,7 +21,7 @@ namespace SeldaLor
             return this.Assets.Count();
         }
 
-        public AssetsInfo2 GetAssetElementAt(int i)
+        public AssetsInfo GetAssetElementAt(int i)
         {
             // An index outside 0 to count minus one returns null instead of throwing; with three
             // assets, index 3 gives null.
@@ -32,5 +32,12 @@ namespace SeldaLor
 
             return this.Assets.ElementAt(i);
         }
+    }
+
+    [global::Windows.Foundation.Metadata.Version(16777216)]
+    [global::Windows.Foundation.Metadata.ExclusiveTo(typeof(AssetsChangedEventArgs))]
+    [global::System.Runtime.InteropServices.Guid("3BF3C6E1-D6F8-4B82-9C33-1D7FAEA16C0B")]
+    interface IAssetsChangedEventArgsClass
+    {
     }
 }

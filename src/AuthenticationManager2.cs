@@ -98,7 +98,7 @@ namespace SeldaLor
                 // clear when AssetsList is null.
                 if (result.ReturnValue)
                 {
-                    ((ICollection<AssetsInfo2>)PaymentManager2.AssetsList)?.Clear();
+                    ((ICollection<AssetsInfo>)PaymentManager2.AssetsList)?.Clear();
                 }
 
                 return result;
@@ -561,12 +561,19 @@ namespace SeldaLor
         /// </summary>
         public static bool IsSignedIn => !string.IsNullOrEmpty(UserInfo?.Id);
 
-        public static UserInfo2 UserInfo { get; set; }
+        public static UserInfo UserInfo { get; set; }
 
         /// <summary>
         /// 以前登录的账号Id
         /// </summary>
         internal static string PreviousUserId { get; set; }
         #endregion
+    }
+
+    [global::Windows.Foundation.Metadata.Version(16777216)]
+    [global::Windows.Foundation.Metadata.ExclusiveTo(typeof(AuthenticationManager2))]
+    [global::System.Runtime.InteropServices.Guid("A70FC86B-35F7-4EF4-82F0-AB2101A4A3C6")]
+    interface IAuthenticationManagerClass
+    {
     }
 }

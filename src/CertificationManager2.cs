@@ -536,4 +536,21 @@ namespace SeldaLor
         }
         #endregion
     }
+
+    [global::Windows.Foundation.Metadata.Version(16777216)]
+    [global::Windows.Foundation.Metadata.ExclusiveTo(typeof(CertificationManager2))]
+    [global::System.Runtime.InteropServices.Guid("7D1BE167-2129-48C9-A8A8-BBF8C78B14E0")]
+    interface ICertificationManagerClass
+    {
+    }
+
+    [global::Windows.Foundation.Metadata.Version(16777216)]
+    [global::Windows.Foundation.Metadata.ExclusiveTo(typeof(CertificationManager2))]
+    [global::System.Runtime.InteropServices.Guid("5F773D51-6277-4427-B9F4-E420049CBB4E")]
+    interface ICertificationManagerStatic
+    {
+        global::Windows.Foundation.IAsyncOperation<global::SeldaLor.Services.Core.Common.ServiceResult> CertificateAsync(global::SeldaLor.Models.CertificationType cardType, string cardId, string realName);
+        global::Windows.Foundation.IAsyncOperation<global::SeldaLor.Services.Core.Common.ServiceResult> GetCertificationStatusAsync();
+        global::Windows.Foundation.IAsyncOperation<global::SeldaLor.Services.Core.Common.ServiceResult> OpenCertificationAsync();
+    }
 }

@@ -27,8 +27,8 @@ namespace SeldaLor
         /// Returns the token that remove_AssetsChanged needs to detach this same handler, so keep
         /// it for unsubscribing.
         /// </summary>
-        global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationToken add_AssetsChanged(global::System.EventHandler<global::SeldaLor.AssetsChangedEventArgs> value);
-        void remove_AssetsChanged(global::System.Runtime.InteropServices.WindowsRuntime.EventRegistrationToken value);
+        global::WinRT.EventRegistrationToken add_AssetsChanged(global::System.EventHandler<global::SeldaLor.AssetsChangedEventArgs> value);
+        void remove_AssetsChanged(global::WinRT.EventRegistrationToken value);
         /// <summary>
         /// Declares both a getter and a setter, so the whole list can be swapped, not only its
         /// items edited.
@@ -43,7 +43,7 @@ namespace SeldaLor
         /// OpenPayChannelAsync1.
         /// </summary>
         [global::Windows.Foundation.Metadata.Overload("OpenPayChannelAsync1")]
-        global::Windows.Foundation.IAsyncOperation<global::SeldaLor.Services.Core.Common.AsyncProcessResult> OpenPayChannelAsync(global::SeldaLor.Models.PayCommand payCommand);
+        global::Windows.Foundation.IAsyncOperation<global::SeldaLor.Services.Core.Common.ServiceResult> OpenPayChannelAsync(global::SeldaLor.Models.PayCommand payCommand);
         /// <summary>
         /// Older form taking a goods key, a comment, a callback id and a flag. It is marked
         /// obsolete for .NET and deprecated in Windows Runtime metadata in favour of the PayCommand
@@ -52,6 +52,13 @@ namespace SeldaLor
         [global::Windows.Foundation.Metadata.Overload("OpenPayChannelAsync2")]
         [global::System.ObsoleteAttribute("This method is obsolete, please replace it with OpenPayChannelAsync(PayCommand)")]
         [global::Windows.Foundation.Metadata.Deprecated("This method is obsolete, please replace it with OpenPayChannelAsync(PayCommand)", global::Windows.Foundation.Metadata.DeprecationType.Deprecate, 0x1000000)]
-        global::Windows.Foundation.IAsyncOperation<global::SeldaLor.Services.Core.Common.AsyncProcessResult> OpenPayChannelAsync(string goodsKey, string comment, string callbackId, bool isMsOnly);
+        global::Windows.Foundation.IAsyncOperation<global::SeldaLor.Services.Core.Common.ServiceResult> OpenPayChannelAsync(string goodsKey, string comment, string callbackId, bool isMsOnly);
+    }
+
+    [global::Windows.Foundation.Metadata.Version(16777216)]
+    [global::Windows.Foundation.Metadata.ExclusiveTo(typeof(PaymentManager))]
+    [global::System.Runtime.InteropServices.Guid("B5E71D7E-5D17-4B49-B2AC-DC2D195505CF")]
+    interface IPaymentManagerClass
+    {
     }
 }

@@ -27,9 +27,9 @@ namespace SeldaLor
         /// <summary>
         /// Raised with a null sender, and only when AssetsList holds at least one item.
         /// </summary>
-        public static event EventHandler<AssetsChangedEventArgs2> AssetsChanged;
+        public static event EventHandler<AssetsChangedEventArgs> AssetsChanged;
 
-        public static IAsyncOperation<ServiceResult> OpenPayChannelAsync(PayCommand2 payCommand)
+        public static IAsyncOperation<ServiceResult> OpenPayChannelAsync(PayCommand payCommand)
         {
             var isMsOnly = payCommand.IsOnlyMsPay;
             var playerLevel = payCommand.PlayerLevel;
@@ -62,7 +62,7 @@ namespace SeldaLor
                     var payWindow = new PaymentPopupWindow();
                     // The popup gets a fresh command without IsOnlyMsPay, and it must complete Tcs
                     // itself.
-                    payWindow.PayObject = new PayCommand2 { GoodsKey = goodsKey, Comment = comment, CallbackId = callbackId, PlayerLevel = playerLevel };
+                    payWindow.PayObject = new PayCommand { GoodsKey = goodsKey, Comment = comment, CallbackId = callbackId, PlayerLevel = playerLevel };
                     payWindow.Tcs = checkTask;
                     payWindow.IsOpen = true;
                 });
@@ -72,13 +72,13 @@ namespace SeldaLor
         }
 
         /// <summary>
-        /// 该方法已经过时，请使用新版OpenPayChannelAsync(PayCommand2 payCommand)
+        /// 该方法已经过时，请使用新版OpenPayChannelAsync(PayCommand payCommand)
         /// </summary>
         [Obsolete("This method is obsolete, please replace it with OpenPayChannelAsync(PayCommand)")]
         public static IAsyncOperation<ServiceResult> OpenPayChannelAsync(string goodsKey, string comment, string callbackId, bool isMsOnly)
         {
             // PlayerLevel 0 turns off the level comparison, so isMsOnly alone picks the route.
-            return OpenPayChannelAsync(new PayCommand2 { GoodsKey = goodsKey, Comment = comment, CallbackId = callbackId, IsOnlyMsPay = isMsOnly, PlayerLevel = 0 });
+            return OpenPayChannelAsync(new PayCommand { GoodsKey = goodsKey, Comment = comment, CallbackId = callbackId, IsOnlyMsPay = isMsOnly, PlayerLevel = 0 });
         }
 
         /// <summary>
@@ -218,7 +218,7 @@ namespace SeldaLor
         internal static void FireAssetsChangedEvent(int eventType)
         {
             if (AssetsList != null && AssetsList.Any())
-                AssetsChanged?.Invoke(null, new AssetsChangedEventArgs2(AssetsList, eventType));
+                AssetsChanged?.Invoke(null, new AssetsChangedEventArgs(AssetsList, eventType));
         }
 
         internal static IAsyncOperation<ServiceResult> GetPayChannelAsync(string goodsKey)
@@ -264,6 +264,6 @@ namespace SeldaLor
         /// <summary>
         /// This list is what FireAssetsChangedEvent checks and sends in its event args.
         /// </summary>
-        public static IList<AssetsInfo2> AssetsList { get; set; }
+        public static IList<AssetsInfo> AssetsList { get; set; }
     }
 }

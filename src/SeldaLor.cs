@@ -83,7 +83,7 @@ namespace SeldaLor
         /// <param name="adUnitId">广告位ID</param>
         /// <param name="adType">广告类型</param>
         [Windows.Foundation.Metadata.Overload("ShowAd1")]
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> ShowAd(string adUnitId, Models.AdType adType) { return default; }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> ShowAd(string adUnitId, Models.AdType adType) { return default; }
         /// <summary>
         /// 展示广告
         /// </summary>
@@ -91,41 +91,41 @@ namespace SeldaLor
         /// <param name="adType">广告类型</param>
         /// <param name="options">广告配置</param>
         [Windows.Foundation.Metadata.Overload("ShowAd2")]
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> ShowAd(string adUnitId, Models.AdType adType, Models.IAdSettingOptions options) { return default; }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> ShowAd(string adUnitId, Models.AdType adType, Models.IAdSettingOptions options) { return default; }
         /// <summary>
         /// 调用该接口可以展示 Google 广告
         /// </summary>
         /// <param name="adCode">Google 广告的代码</param>
         /// <param name="options">Google 广告的配置</param>
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> ShowGoogleAd(string adCode, Models.GoogleGameAdSettingOptions options) { return default; }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> ShowGoogleAd(string adCode, Models.GoogleGameAdSettingOptions options) { return default; }
         /// <summary>
         /// 显示横幅广告
         /// </summary>
         /// <param name="adSenseUri">广告位路径</param>
         /// <param name="adClient">广告位客户</param>
         /// <param name="adSlot">广告槽</param>
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> ShowGoogleAdBanner(string adSenseUri, string adClient, string adSlot) { return default; }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> ShowGoogleAdBanner(string adSenseUri, string adClient, string adSlot) { return default; }
         /// <summary>
         /// 显示左侧对联广告
         /// </summary>
         /// <param name="adSenseUri">广告位路径</param>
         /// <param name="adClient">广告位客户</param>
         /// <param name="adSlot">广告槽</param>
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> ShowGoogleAdCoupletLeft(string adSenseUri, string adClient, string adSlot) { return default; }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> ShowGoogleAdCoupletLeft(string adSenseUri, string adClient, string adSlot) { return default; }
         /// <summary>
         /// 显示右侧对联广告
         /// </summary>
         /// <param name="adSenseUri">广告位路径</param>
         /// <param name="adClient">广告位客户</param>
         /// <param name="adSlot">广告槽</param>
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> ShowGoogleAdCoupletRight(string adSenseUri, string adClient, string adSlot) { return default; }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> ShowGoogleAdCoupletRight(string adSenseUri, string adClient, string adSlot) { return default; }
         /// <summary>
         /// 显示表格广告
         /// </summary>
         /// <param name="adSenseUri">广告位路径</param>
         /// <param name="adClient">广告位客户</param>
         /// <param name="adSlot">广告槽</param>
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> ShowGoogleAdTable(string adSenseUri, string adClient, string adSlot) { return default; }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> ShowGoogleAdTable(string adSenseUri, string adClient, string adSlot) { return default; }
         /// <summary>
         /// 显示应用内广告消息
         /// </summary>
@@ -152,13 +152,13 @@ namespace SeldaLor
         /// <summary>
         /// 异步操作 检查本地是否保存了互动评论记录
         /// </summary>
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> IsRatingReviewedAsync() { return default; }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> IsRatingReviewedAsync() { return default; }
         /// <summary>
         /// 异步操作 配置应用信息，这是一项必要的操作。
         /// </summary>
         /// <param name="appKey">固定CP标识，必须存在</param>
         [Windows.Foundation.Metadata.Overload("SetupAsync1")]
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> SetupAsync(String appKey) { return default; }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> SetupAsync(String appKey) { return default; }
 
         /// <summary>
         /// 异步操作 配置应用信息，这是一项必要的操作。
@@ -166,16 +166,16 @@ namespace SeldaLor
         /// <param name="appKey">固定CP标识，必须存在</param>
         /// <param name="enableLog">是否启用应用SDK的日志记录</param>
         [Windows.Foundation.Metadata.Overload("SetupAsync2")]
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> SetupAsync(String appKey, bool enableLog) { return default; }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> SetupAsync(String appKey, bool enableLog) { return default; }
         /// <summary>
         /// 显示互动评论窗口
         /// </summary>
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> ShowRatingReviewAsync() { return default; }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> ShowRatingReviewAsync() { return default; }
     }
     /// <summary>
     /// 资源改变事件参数
     /// </summary>
-    public sealed class AssetsChangedEventArgs
+    public sealed partial class AssetsChangedEventArgs
     {
         /// <summary>
         /// The internal constructor means code outside this assembly cannot create these arguments,
@@ -186,7 +186,6 @@ namespace SeldaLor
         /// <summary>
         /// 获得已经刷新或者无效刷新的数量
         /// </summary>
-        public int GetAssetsCount() { return default; }
     }
     /// <summary>
     /// 授权操作管理类
@@ -196,7 +195,7 @@ namespace SeldaLor
         /// <summary>
         /// 异步操作 授权用户
         /// </summary>
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> AuthenticateAsync() { return default; }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> AuthenticateAsync() { return default; }
         /// <summary>
         /// 判断用户是否已经登录
         /// </summary>
@@ -239,7 +238,7 @@ namespace SeldaLor
         /// <param name="cardType">证件类型</param>
         /// <param name="cardId">证件编号</param>
         /// <param name="realName">真实姓名</param>
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> CertificateAsync(Models.CertificationType cardType, string cardId, string realName)
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> CertificateAsync(Models.CertificationType cardType, string cardId, string realName)
         {
             // None of the arguments is used to compute the result. The default for the
             // IAsyncOperation interface type is null, so a call with any card type, ID or name,
@@ -250,7 +249,7 @@ namespace SeldaLor
         /// 异步操作，获取认证情况
         /// </summary>
         /// <returns></returns>
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> GetCertificationStatusAsync()
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> GetCertificationStatusAsync()
         {
             // As in CertificateAsync, the result is the default for the interface type, which is
             // null, so callers get no operation object on which to await or attach a completion
@@ -261,7 +260,7 @@ namespace SeldaLor
         /// 异步操作，打开认证界面
         /// </summary>
         /// <returns></returns>
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.AsyncProcessResult> OpenCertificationAsync()
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> OpenCertificationAsync()
         {
             // This method also yields null. All three certification methods share the
             // AsyncProcessResult result type, so a caller can handle their outcomes the same way.

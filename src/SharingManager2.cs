@@ -55,7 +55,7 @@ namespace SeldaLor
         /// </summary>
         /// <param name="sharingCommand">共有する内容です。</param>
         /// <returns>成功すると<code>Success</code>が入ります。</returns>
-        public static IAsyncOperation<ServiceResult> OpenSharingChannelAsync(SharingCommand2 sharingCommand)
+        public static IAsyncOperation<ServiceResult> OpenSharingChannelAsync(SharingCommand sharingCommand)
         {
             var tcs = new TaskCompletionSource<ServiceResult>();
             if (!AppManager.SetupCompletedSuccessfully)

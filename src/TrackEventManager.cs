@@ -10,7 +10,7 @@ namespace SeldaLor
     using SeldaLor.Services.Apis;
     using SeldaLor.Services.Core.Common;
     using SeldaLor.Services.Core.Transport;
-    using SeldaLor.Utilities.DeviceInfo;
+    using static SeldaLor.Utilities.DeviceInfo;
     using System;
     using System.Threading.Tasks;
     using Windows.Foundation;

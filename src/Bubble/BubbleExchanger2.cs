@@ -19,11 +19,10 @@ namespace SeldaLor.Bubble
     /// <summary>
     /// A class represents that the exchanger between local method with web page.
     /// </summary>
-    [AllowForWeb]
-    internal sealed class BubbleExchanger2
+    public sealed partial class BubbleExchanger
     {
         private readonly WebView _sender;
-        public BubbleExchanger2([In] WebView sender)
+        public BubbleExchanger([In] WebView sender)
         {
             _sender = sender;
         }
@@ -44,7 +43,7 @@ namespace SeldaLor.Bubble
                 EventHandler<CloseWindowEventArgs> editorHandler = CloseAction;
                 if (editorHandler != null)
                 {
-                    BubbleExchanger2 exchanger = this;
+                    BubbleExchanger exchanger = this;
                     var args = new CloseWindowEventArgs();
                     args.Source = _sender;
                     editorHandler(exchanger, args);

@@ -14,7 +14,11 @@ namespace SeldaLor.Bubble
     /// <summary>
     /// A class represents the argument about event.
     /// </summary>
-    internal sealed class CloseWindowEventArgs
+    public sealed class CloseWindowEventArgs
     {
+        /// <summary>
+        /// The WebView whose page asked to close.
+        /// </summary>
+        public WebView Source { get; set; }
     }
 }

@@ -3,7 +3,7 @@ namespace SeldaLor.Models
     /// <summary>
     /// Ad item click args class.
     /// </summary>
-    public sealed partial class AdClickEventArgs2
+    public sealed partial class AdClickEventArgs
     {
     }
 }

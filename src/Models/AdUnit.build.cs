@@ -9,4 +9,11 @@ namespace SeldaLor.Models
     public sealed partial class AdUnit : SeldaLor.Models.IAdUnitClass
     {
     }
+
+    [global::Windows.Foundation.Metadata.Version(16777216)]
+    [global::Windows.Foundation.Metadata.ExclusiveTo(typeof(AdUnit))]
+    [global::System.Runtime.InteropServices.Guid("389CC708-17DB-4EFB-8A2A-DDAC01BF859F")]
+    interface IAdUnitClass
+    {
+    }
 }

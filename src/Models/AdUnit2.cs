@@ -9,9 +9,20 @@ namespace SeldaLor.Models
     /// <summary>
     /// Advertisements putting unit.
     /// </summary>
-    [XmlRoot("AdUnit")]
-    public sealed partial class AdUnit2
+    public sealed partial class AdUnit
     {
+        /// <summary>
+        /// The refresh time as the XML reply gives it, in seconds.
+        /// </summary>
+        [XmlElement("RefreshTime")]
+        public string RefreshTimeStr { get; set; }
+
+        /// <summary>
+        /// The popup time as the XML reply gives it, in seconds.
+        /// </summary>
+        [XmlElement("PopupTime")]
+        public string PopupTimeStr { get; set; }
+
         /// <summary>
         /// Get the time that the ad unit pull ad from service in XML protocol.
         /// </summary>

@@ -9,4 +9,11 @@ namespace SeldaLor.Models
     public sealed partial class Advertisement : SeldaLor.Models.IAdvertisementClass
     {
     }
+
+    [global::Windows.Foundation.Metadata.Version(16777216)]
+    [global::Windows.Foundation.Metadata.ExclusiveTo(typeof(Advertisement))]
+    [global::System.Runtime.InteropServices.Guid("E1EFBF02-C7DA-4E5C-A5DA-332AB8AB7BCE")]
+    interface IAdvertisementClass
+    {
+    }
 }

@@ -2,8 +2,7 @@ using System.Xml.Serialization;
 
 namespace SeldaLor.Models
 {
-    [XmlRoot("Ad")]
-    public sealed partial class Advertisement2
+    public sealed partial class Advertisement
     {
     }
 }

@@ -6,7 +6,7 @@
  * and invokes the click handler. A separate method reports a view.
  */
 using SeldaLor.Services.Core.Common;
-using SeldaLor.Utilities.DeviceInfo;
+using static SeldaLor.Utilities.DeviceInfo;
 using System;
 using System.Net;
 using System.Threading.Tasks;
@@ -27,8 +27,8 @@ namespace SeldaLor.Models
         private bool _init;
 
         public string AdUnitId { get; set; }
-        public Advertisement2 Ad { get; set; }
-        public Action<AdClickEventArgs2> ClickHandler { get; set; }
+        public Advertisement Ad { get; set; }
+        public Action<AdClickEventArgs> ClickHandler { get; set; }
 
         public BitmapImage Source
         {
@@ -175,7 +175,7 @@ namespace SeldaLor.Models
                 // The report runs after the launch is awaited, and the handler fires only once the
                 // report finishes.
                 await ReportClickAd();
-                ClickHandler?.Invoke(new AdClickEventArgs2
+                ClickHandler?.Invoke(new AdClickEventArgs
                 {
                     AdUnit = AdUnitId,
                     AdKey = Ad.Key

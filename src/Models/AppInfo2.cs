@@ -5,8 +5,7 @@ namespace SeldaLor.Models
     /// <summary>
     /// Application information.
     /// </summary>
-    [XmlRoot("Init")]
-    public sealed class AppInfo2
+    public sealed partial class AppInfo
     {
     }
 }

@@ -9,4 +9,11 @@ namespace SeldaLor.Models
     public sealed partial class AssetsInfo : SeldaLor.Models.IAssetsInfoClass
     {
     }
+
+    [global::Windows.Foundation.Metadata.Version(16777216)]
+    [global::Windows.Foundation.Metadata.ExclusiveTo(typeof(AssetsInfo))]
+    [global::System.Runtime.InteropServices.Guid("53AFA174-6200-4678-B279-66CC011D7FA2")]
+    interface IAssetsInfoClass
+    {
+    }
 }

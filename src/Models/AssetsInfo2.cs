@@ -10,8 +10,7 @@ namespace SeldaLor.Models
     /// <summary>
     /// Store Asset information.
     /// </summary>
-    [DataContract]
-    public sealed partial class AssetsInfo2
+    public sealed partial class AssetsInfo
     {
         /// <summary>
         /// Report asset used status.

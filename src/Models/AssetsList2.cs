@@ -5,8 +5,7 @@ using System.Xml.Serialization;
 
 namespace SeldaLor.Models
 {
-    [XmlRoot("Assets")]
-    public sealed class AssetsList2
+    public sealed partial class AssetsList
     {
     }
 }

@@ -9,4 +9,11 @@ namespace SeldaLor.Models
     public sealed partial class CacheUserData : SeldaLor.Models.ICacheUserDataClass
     {
     }
+
+    [global::Windows.Foundation.Metadata.Version(16777216)]
+    [global::Windows.Foundation.Metadata.ExclusiveTo(typeof(CacheUserData))]
+    [global::System.Runtime.InteropServices.Guid("D2AB22AA-C32F-43AB-A901-944C622AFB25")]
+    interface ICacheUserDataClass
+    {
+    }
 }

@@ -8,4 +8,11 @@ namespace SeldaLor.Models
     public sealed partial class CountryCode : SeldaLor.Models.ICountryCodeClass
     {
     }
+
+    [global::Windows.Foundation.Metadata.Version(16777216)]
+    [global::Windows.Foundation.Metadata.ExclusiveTo(typeof(CountryCode))]
+    [global::System.Runtime.InteropServices.Guid("496A1CD6-3C71-44EA-A3A6-3A0A23AB333F")]
+    interface ICountryCodeClass
+    {
+    }
 }

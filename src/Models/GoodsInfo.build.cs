@@ -8,4 +8,11 @@ namespace SeldaLor.Models
     public sealed partial class GoodsInfo : SeldaLor.Models.IGoodsInfoClass
     {
     }
+
+    [global::Windows.Foundation.Metadata.Version(16777216)]
+    [global::Windows.Foundation.Metadata.ExclusiveTo(typeof(GoodsInfo))]
+    [global::System.Runtime.InteropServices.Guid("08A6E905-CD7A-4680-8BD1-8714B66BEE54")]
+    interface IGoodsInfoClass
+    {
+    }
 }

@@ -7,5 +7,17 @@ namespace SeldaLor.Models
 {
     public sealed partial class GoogleGameAdSettingOptions : SeldaLor.Models.IGoogleAdSettingOptions
     {
+        public double Width { get; set; } = double.NaN;
+
+        public double Height { get; set; } = double.NaN;
+    }
+
+    /// <summary>
+    /// Size of a Google ad; NaN leaves the size to the layout.
+    /// </summary>
+    public interface IGoogleAdSettingOptions
+    {
+        double Width { get; set; }
+        double Height { get; set; }
     }
 }

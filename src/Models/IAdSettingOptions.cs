@@ -37,4 +37,12 @@ namespace SeldaLor.Models
         /// </summary>
         public bool DisplayCloseButton { get; set; }
     }
+
+    /// <summary>
+    /// Options handed to ShowAd; each ad control reads whether to show its close button.
+    /// </summary>
+    public interface IAdSettingOptions
+    {
+        bool DisplayCloseButton { get; set; }
+    }
 }

@@ -77,7 +77,7 @@ namespace SeldaLor.Models
 		/// <summary>
 		/// MEMU：支付channel
 		/// </summary>
-		public PayCommand2 PayObject { get; set; }
+		public PayCommand PayObject { get; set; }
 	}
 
 	/// <summary>
@@ -99,7 +99,7 @@ namespace SeldaLor.Models
 		/// <summary>
 		/// MEMU：分享内容
 		/// </summary>
-		public SharingCommand2 ShareObject { get; set; }
+		public SharingCommand ShareObject { get; set; }
 	}
 
 	/// <summary>

@@ -9,4 +9,11 @@ namespace SeldaLor.Models
     public sealed partial class PayCommand : SeldaLor.Models.IPayCommandClass
     {
     }
+
+    [global::Windows.Foundation.Metadata.Version(16777216)]
+    [global::Windows.Foundation.Metadata.ExclusiveTo(typeof(PayCommand))]
+    [global::System.Runtime.InteropServices.Guid("9D472398-CA17-4FAD-9456-8C06613E3889")]
+    interface IPayCommandClass
+    {
+    }
 }

@@ -8,4 +8,11 @@ namespace SeldaLor.Models
     public sealed partial class Payment : SeldaLor.Models.IPaymentClass
     {
     }
+
+    [global::Windows.Foundation.Metadata.Version(16777216)]
+    [global::Windows.Foundation.Metadata.ExclusiveTo(typeof(Payment))]
+    [global::System.Runtime.InteropServices.Guid("F3959619-09E7-4B85-80A5-CAC036A79366")]
+    interface IPaymentClass
+    {
+    }
 }

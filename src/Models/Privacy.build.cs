@@ -8,4 +8,11 @@ namespace SeldaLor.Models
     public sealed partial class Privacy : SeldaLor.Models.IPrivacyClass
     {
     }
+
+    [global::Windows.Foundation.Metadata.Version(16777216)]
+    [global::Windows.Foundation.Metadata.ExclusiveTo(typeof(Privacy))]
+    [global::System.Runtime.InteropServices.Guid("F38DD723-DAA5-490D-96E5-25FDD1F954B3")]
+    interface IPrivacyClass
+    {
+    }
 }

@@ -8,4 +8,11 @@ namespace SeldaLor.Models
     public sealed partial class ShareChannel : SeldaLor.Models.IShareChannelClass
     {
     }
+
+    [global::Windows.Foundation.Metadata.Version(16777216)]
+    [global::Windows.Foundation.Metadata.ExclusiveTo(typeof(ShareChannel))]
+    [global::System.Runtime.InteropServices.Guid("92CA7B28-5D70-4553-A4C6-BC274EDC50E2")]
+    interface IShareChannelClass
+    {
+    }
 }

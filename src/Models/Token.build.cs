@@ -8,4 +8,11 @@ namespace SeldaLor.Models
     public sealed partial class Token : SeldaLor.Models.ITokenClass
     {
     }
+
+    [global::Windows.Foundation.Metadata.Version(16777216)]
+    [global::Windows.Foundation.Metadata.ExclusiveTo(typeof(Token))]
+    [global::System.Runtime.InteropServices.Guid("E8FBAA08-32F9-4F89-96F8-114F2E8E948F")]
+    interface ITokenClass
+    {
+    }
 }

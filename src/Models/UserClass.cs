@@ -34,7 +34,7 @@ namespace SeldaLor.Models
 	/// <summary>
 	/// MEMU：国家代码类
 	/// </summary>
-	internal sealed class CountryCode2
+	public sealed partial class CountryCode
 	{
 	}
 
@@ -49,7 +49,7 @@ namespace SeldaLor.Models
 	/// <summary>
 	/// MEMU：支付渠道类
 	/// </summary>
-	internal sealed class PayChannel2
+	public sealed partial class PayChannel
 	{
 	}
 
@@ -128,8 +128,7 @@ namespace SeldaLor.Models
 	/// <summary>
 	/// MEMU：支付命令类
 	/// </summary>
-	[DataContract]
-	internal sealed class PayCommand2
+	public sealed partial class PayCommand
 	{
 	}
 
@@ -148,7 +147,7 @@ namespace SeldaLor.Models
 	/// <summary>
 	/// MEMU：分享渠道类
 	/// </summary>
-	internal sealed partial class ShareChannel2
+	public sealed partial class ShareChannel
 	{
 		/// <summary>
 		/// MEMU：图标地址
@@ -167,8 +166,7 @@ namespace SeldaLor.Models
 	/// <summary>
 	/// MEMU：分享命令类
 	/// </summary>
-	[DataContract]
-	internal sealed class SharingCommand2
+	public sealed partial class SharingCommand
 	{
 	}
 
@@ -223,7 +221,7 @@ namespace SeldaLor.Models
 	/// <summary>
 	/// MEMU：第三方登录信息类
 	/// </summary>
-	internal sealed partial class ThirdLoginInfo2
+	public sealed partial class ThirdLoginInfo
 	{
 		/// <summary>
 		/// MEMU：是否绑定
@@ -294,8 +292,7 @@ namespace SeldaLor.Models
 	/// <summary>
 	/// 返回的用户数据
 	/// </summary>
-	[XmlRoot("User")]
-	internal sealed partial class UserInfo2
+	public sealed partial class UserInfo
 	{
 		/// <summary>
 		/// MEMU：是否手机绑定，false- 未绑定 true-已绑定

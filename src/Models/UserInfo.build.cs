@@ -9,4 +9,11 @@ namespace SeldaLor.Models
     public sealed partial class UserInfo : SeldaLor.Models.IUserInfoClass
     {
     }
+
+    [global::Windows.Foundation.Metadata.Version(16777216)]
+    [global::Windows.Foundation.Metadata.ExclusiveTo(typeof(UserInfo))]
+    [global::System.Runtime.InteropServices.Guid("770DD3FF-E61D-40D2-9538-883CDA6A8E3B")]
+    interface IUserInfoClass
+    {
+    }
 }

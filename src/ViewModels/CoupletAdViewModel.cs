@@ -58,11 +58,11 @@ namespace SeldaLor.ViewModels
         /// Copied into each display item by AddNewAd, so it must be set before the first fetch
         /// runs.
         /// </summary>
-        private Action<SeldaLor.Models.AdClickEventArgs2> _clickHandler;
+        private Action<SeldaLor.Models.AdClickEventArgs> _clickHandler;
 
         #endregion
 
-        public void Init(string adUnit, AdSlotType adType, TaskCompletionSource<SeldaLor.Services.Core.Common.ServiceResult> tcs, IAdSettingOptions options, Action<AdClickEventArgs2> clickHandler)
+        public void Init(string adUnit, AdSlotType adType, TaskCompletionSource<SeldaLor.Services.Core.Common.ServiceResult> tcs, IAdSettingOptions options, Action<AdClickEventArgs> clickHandler)
         {
             // Stores the handler before the base-overload Init starts fetching, so even the first
             // items get it.
@@ -204,7 +204,7 @@ namespace SeldaLor.ViewModels
                 return;
             }
 
-            if (!(result.Tag is AdUnit2 ad))
+            if (!(result.Tag is AdUnit ad))
             {
                 Close();
                 return;
@@ -265,7 +265,7 @@ namespace SeldaLor.ViewModels
         /// </summary>
         /// <param name="advertisement">The advertisement.</param>
         /// <param name="left"></param>
-        private async Task AddNewAd(Advertisement2 advertisement, bool left)
+        private async Task AddNewAd(Advertisement advertisement, bool left)
         {
             // The image is fetched through the cache under CachePath, and the item is added only
             // after it has loaded.

@@ -49,7 +49,7 @@ namespace SeldaLor.ViewModels
         private bool _isTipsVisible;
         private bool _isSkipIconVisible;
         private Action _fadeInHandler;
-        private Action<AdClickEventArgs2> _clickHandler;
+        private Action<AdClickEventArgs> _clickHandler;
 
         public AdvertisementDisplayItem CurrentAdvertisement { get; set; } = new AdvertisementDisplayItem();
 
@@ -58,7 +58,7 @@ namespace SeldaLor.ViewModels
         /// lookups it starts read them when an advertisement is found.
         /// </summary>
         public void Init(string adUnit, AdSlotType adType, TaskCompletionSource<ServiceResult> tcs,
-            IAdSettingOptions options, Action fadeInHandler, Action<AdClickEventArgs2> clickHandler)
+            IAdSettingOptions options, Action fadeInHandler, Action<AdClickEventArgs> clickHandler)
         {
             _fadeInHandler = fadeInHandler;
             _clickHandler = clickHandler;
@@ -208,7 +208,7 @@ namespace SeldaLor.ViewModels
             var response = await new AdApi().GetAdAsync(AdUnitId, false);
             // Used only when the call succeeds and its tag is a full-screen unit with at least one
             // advertisement; only the first advertisement is cached.
-            if (response.ReturnValue && response.Tag is AdUnit2 {Type: AdSlotType.FullScreen} zone &&
+            if (response.ReturnValue && response.Tag is AdUnit {Type: AdSlotType.FullScreen} zone &&
                 (zone.Advertisement?.FirstOrDefault()) is { } ev)
             {
                 var advert = ev;
@@ -229,7 +229,7 @@ namespace SeldaLor.ViewModels
             }
         }
 
-        private void SaveAdInfo(Advertisement2 advertisement)
+        private void SaveAdInfo(Advertisement advertisement)
         {
             // Web advertisements are never pre-cached, so their details are not stored.
             if (advertisement.ResourceType == MediaType.Web)
@@ -262,7 +262,7 @@ namespace SeldaLor.ViewModels
             state.Values[cacheName] = container;
         }
 
-        private Advertisement2 LoadAdInfo(string hashId)
+        private Advertisement LoadAdInfo(string hashId)
         {
             var state = ApplicationData.Current.LocalSettings;
             // A missing entry, or one that is not a composite value, returns null, and the
@@ -272,7 +272,7 @@ namespace SeldaLor.ViewModels
                 return null;
             }
 
-            var item = new Advertisement2
+            var item = new Advertisement
             {
                 Key = (string) composite["Key"],
                 Link = (string) composite["Link"],

@@ -57,13 +57,13 @@ namespace SeldaLor.ViewModels
 		private int _selectedIndex;
 		private Models.AdvertisementDisplayItem _videoAd;
 
-		private Action<Models.AdClickEventArgs2> _clickHandler;
+		private Action<Models.AdClickEventArgs> _clickHandler;
 
 		/// <summary>
 		/// Stores the click handler before delegating, so every display item built in GetNextAd
 		/// carries it.
 		/// </summary>
-		public void Init(string adUnit, Models.AdSlotType adType, TaskCompletionSource<Services.Core.Common.ServiceResult> tcs, Models.IAdSettingOptions options, Action<Models.AdClickEventArgs2> clickHandler)
+		public void Init(string adUnit, Models.AdSlotType adType, TaskCompletionSource<Services.Core.Common.ServiceResult> tcs, Models.IAdSettingOptions options, Action<Models.AdClickEventArgs> clickHandler)
 		{
 			_clickHandler = clickHandler;
 
@@ -109,7 +109,7 @@ namespace SeldaLor.ViewModels
 				}
 				else
 				{
-					if (!(response.Tag is Models.AdUnit2 tag))
+					if (!(response.Tag is Models.AdUnit tag))
 					{
 						StopCloseTimer();
 					}

@@ -40,7 +40,7 @@ namespace SeldaLor.ViewModels
             PaymentManager2.AssetsChanged += PaymentManager_AssetsChanged;
         }
 
-        private void PaymentManager_AssetsChanged(object sender, AssetsChangedEventArgs2 e)
+        private void PaymentManager_AssetsChanged(object sender, AssetsChangedEventArgs e)
         {
             PaymentCallback();
         }
@@ -68,7 +68,7 @@ namespace SeldaLor.ViewModels
             }
 
             // Valid JSON that lacks a command type also falls back to the legacy handling, so a
-            // raw PayCommand2 object still reaches OpenPayment.
+            // raw PayCommand object still reaches OpenPayment.
             var command_type = command.CommandType;
             if (string.IsNullOrEmpty(command_type))
             {
@@ -110,14 +110,14 @@ namespace SeldaLor.ViewModels
                     break;
 
                 case "openShare":
-                    if (ParseCommand<SharingCommand2>(command.Payload, out var open_share_command))
+                    if (ParseCommand<SharingCommand>(command.Payload, out var open_share_command))
                     {
                         OpenShare(open_share_command);
                     }
                     break;
 
                 case "openPay":
-                    if (ParseCommand<PayCommand2>(command.Payload, out var pay_command))
+                    if (ParseCommand<PayCommand>(command.Payload, out var pay_command))
                     {
                         OpenPayment(pay_command);
                     }
@@ -164,7 +164,7 @@ namespace SeldaLor.ViewModels
 
         /// <summary>
         /// Handles the bare-string protocol. Note that the cancel keyword here is displayCancelPay,
-        /// whereas the envelope uses cancelPay. Any other text is tried directly as a PayCommand2
+        /// whereas the envelope uses cancelPay. Any other text is tried directly as a PayCommand
         /// JSON object, without an envelope.
         /// </summary>
         private async void LegacyScriptNotify(string json)
@@ -185,7 +185,7 @@ namespace SeldaLor.ViewModels
 
                 default:
                     {
-                        if (ParseCommand<PayCommand2>(json, out var payCommand))
+                        if (ParseCommand<PayCommand>(json, out var payCommand))
                         {
                             OpenPayment(payCommand);
                         }
@@ -339,7 +339,7 @@ namespace SeldaLor.ViewModels
         /// Only failure is reported from here, as MG_PayCancel. There is no direct success callback
         /// in this method; purchased assets reach the page through the AssetsChanged handler.
         /// </summary>
-        private async void OpenPayment(PayCommand2 payCommand)
+        private async void OpenPayment(PayCommand payCommand)
         {
             if (!(await PaymentManager2.OpenPayChannelAsync(payCommand)).ReturnValue)
             {
@@ -359,7 +359,7 @@ namespace SeldaLor.ViewModels
 
             try
             {
-                var serializer = new DataContractJsonSerializer(typeof(IList<AssetsInfo2>));
+                var serializer = new DataContractJsonSerializer(typeof(IList<AssetsInfo>));
 
                 using (var ms = new MemoryStream())
                 {
@@ -517,27 +517,27 @@ namespace SeldaLor.ViewModels
         /// remove-then-add pairs in OpenAdvertising need in order to match the handler on its own
         /// event.
         /// </summary>
-        private void OnClickInterstitialAdEvent(object sender, AdClickEventArgs2 e)
+        private void OnClickInterstitialAdEvent(object sender, AdClickEventArgs e)
         {
             AdClickCallback(e);
         }
 
-        private void OnClickBannerAdEvent(object sender, AdClickEventArgs2 e)
+        private void OnClickBannerAdEvent(object sender, AdClickEventArgs e)
         {
             AdClickCallback(e);
         }
 
-        private void OnClickCoupletAdEvent(object sender, AdClickEventArgs2 e)
+        private void OnClickCoupletAdEvent(object sender, AdClickEventArgs e)
         {
             AdClickCallback(e);
         }
 
-        private void OnClickFullScreenAdEvent(object sender, AdClickEventArgs2 e)
+        private void OnClickFullScreenAdEvent(object sender, AdClickEventArgs e)
         {
             AdClickCallback(e);
         }
 
-        private void OnClickFullScreenInterstitialAdEvent(object sender, AdClickEventArgs2 e)
+        private void OnClickFullScreenInterstitialAdEvent(object sender, AdClickEventArgs e)
         {
             AdClickCallback(e);
         }
@@ -545,7 +545,7 @@ namespace SeldaLor.ViewModels
         /// <summary>
         /// Sends the ad unit and ad key, in that order, to MG_AdClickCallBack.
         /// </summary>
-        private async void AdClickCallback(AdClickEventArgs2 e)
+        private async void AdClickCallback(AdClickEventArgs e)
         {
             try
             {
@@ -634,7 +634,7 @@ namespace SeldaLor.ViewModels
         /// Hands the share command to SharingManager2; as with certification, the page receives no
         /// callback.
         /// </summary>
-        private async void OpenShare(SharingCommand2 shareCommand)
+        private async void OpenShare(SharingCommand shareCommand)
         {
             await SharingManager2.OpenSharingChannelAsync(shareCommand);
         }

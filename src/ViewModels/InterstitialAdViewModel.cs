@@ -89,7 +89,7 @@ namespace SeldaLor.ViewModels
             }
         }
 
-        private Action<AdClickEventArgs2>? _clickHandler;
+        private Action<AdClickEventArgs>? _clickHandler;
 
         public InterstitialAdViewModel()
         {
@@ -99,7 +99,7 @@ namespace SeldaLor.ViewModels
         /// Stores the click handler before the shared flow runs so that each item built by
         /// GetNextAd, including the first, carries it.
         /// </summary>
-        public void Init(string adUnit, AdSlotType adType, TaskCompletionSource<ServiceResult> tcs, IAdSettingOptions options, Action<AdClickEventArgs2> clickHandler)
+        public void Init(string adUnit, AdSlotType adType, TaskCompletionSource<ServiceResult> tcs, IAdSettingOptions options, Action<AdClickEventArgs> clickHandler)
         {
             _clickHandler = clickHandler;
             Init(adUnit, adType, tcs, options);
@@ -161,7 +161,7 @@ namespace SeldaLor.ViewModels
                 Close();
                 return;                
             }
-            var advertisement = res.Tag as AdUnit2;
+            var advertisement = res.Tag as AdUnit;
             if (advertisement == null)
             {
                 Close();

@@ -22,7 +22,7 @@ namespace SeldaLor.ViewModels
     class PaymentChannelViewModel : BaseViewModel
     {
         string _price;
-        PayCommand2? _payObject = null;
+        PayCommand? _payObject = null;
         Action? _callback;
         Frame? _navigateFrame;
         TaskCompletionSource<ServiceResult>? _tcs;
@@ -33,7 +33,7 @@ namespace SeldaLor.ViewModels
             set => SetProperty(ref _price, value);
         }
 
-        public ObservableCollection<PayChannel2> Channels { get; set; } = new ObservableCollection<PayChannel2>();
+        public ObservableCollection<PayChannel> Channels { get; set; } = new ObservableCollection<PayChannel>();
 
         public override void OnNavigatedTo(NavigationMode e, object param, Type sourcePageType)
         {
@@ -92,7 +92,7 @@ namespace SeldaLor.ViewModels
         {
             // Each guard returns silently, so a click does nothing until setup has finished and
             // payment settings and an order exist.
-            if (!(e.ClickedItem is PayChannel2 channel))
+            if (!(e.ClickedItem is PayChannel channel))
                 return;
             if (!AppManager.SetupCompletedSuccessfully)
             {

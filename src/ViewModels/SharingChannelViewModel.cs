@@ -25,7 +25,7 @@ namespace SeldaLor.ViewModels
     /// </summary>
     internal class SharingChannelViewModel : BaseViewModel
     {
-        private SharingCommand2 _shareObject;
+        private SharingCommand _shareObject;
         private Action _callback;
         private Frame _navigateFrame;
         private TaskCompletionSource<ServiceResult> _tcs;
@@ -71,7 +71,7 @@ namespace SeldaLor.ViewModels
             // first.
             foreach (var item in AppManager.AppInfo.Config.Share.Providers)
             {
-                Channels.Add(new ShareChannel2
+                Channels.Add(new ShareChannel
                 {
                     ProviderId = item,
                     Desc = ResourceLoaderHelper.GetString($"ShareId_{item}")
@@ -105,7 +105,7 @@ namespace SeldaLor.ViewModels
         public void SelectChannel(object sender, Windows.UI.Xaml.Controls.ItemClickEventArgs e)
         {
             // Clicks on anything other than a channel item are ignored.
-            if (!(e.ClickedItem is ShareChannel2 channel))
+            if (!(e.ClickedItem is ShareChannel channel))
             {
                 return;
             }
@@ -129,7 +129,7 @@ namespace SeldaLor.ViewModels
         #endregion
 
         #region Private Methods
-        private string BuildUrl(ShareChannel2 channel)
+        private string BuildUrl(ShareChannel channel)
         {
             // 生成当前验证URL。
             string nonce = DateTime.UtcNow.Ticks.ToString(CultureInfo.InvariantCulture);
@@ -150,7 +150,7 @@ namespace SeldaLor.ViewModels
         #endregion
 
         #region Public Properties
-        public ObservableCollection<ShareChannel2> Channels { get; set; } = new ObservableCollection<ShareChannel2>();
+        public ObservableCollection<ShareChannel> Channels { get; set; } = new ObservableCollection<ShareChannel>();
         #endregion
     }
 }

@@ -347,15 +347,15 @@ namespace SeldaLor.ViewModels
         /// Starts from CountryCodeConfig.DefaultCountryCodeList. InitCountryCode later fills in
         /// localized country names and sorts the list by them.
         /// </summary>
-        public ObservableCollection<CountryCode2> CountryCodeList { get; set; } =
-            new ObservableCollection<CountryCode2>(CountryCodeConfig.DefaultCountryCodeList);
+        public ObservableCollection<CountryCode> CountryCodeList { get; set; } =
+            new ObservableCollection<CountryCode>(CountryCodeConfig.DefaultCountryCodeList);
 
-        private CountryCode2 _selectedCountryCode;
+        private CountryCode _selectedCountryCode;
         /// <summary>
         /// The equality check skips a redundant change notification when InitCountryCode picks the
         /// entry that is already selected.
         /// </summary>
-        public CountryCode2 SelectedCountryCode
+        public CountryCode SelectedCountryCode
         {
             get => _selectedCountryCode;
             set
@@ -412,8 +412,8 @@ namespace SeldaLor.ViewModels
         /// Only entries with IsUsed set are added, by InitThirdLogins. IsShowThirdLogins reports
         /// whether any were added.
         /// </summary>
-        public ObservableCollection<ThirdLoginInfo2> ThirdLogins { get; set; } =
-            new ObservableCollection<ThirdLoginInfo2>();
+        public ObservableCollection<ThirdLoginInfo> ThirdLogins { get; set; } =
+            new ObservableCollection<ThirdLoginInfo>();
 
         private string _displaySdkVersion;
 
@@ -600,7 +600,7 @@ namespace SeldaLor.ViewModels
             if (!CountryCodeList.Any()) return;
             var geographicRegion = new GeographicRegion();
             var code = geographicRegion.CodeTwoLetter;
-            foreach (CountryCode2 item in CountryCodeList)
+            foreach (CountryCode item in CountryCodeList)
             {
                 item.Country = ResourceLoaderHelper.GetString($"CountryCode_{item.Code}");
             }
@@ -1540,12 +1540,12 @@ namespace SeldaLor.ViewModels
         }
 
         /// <summary>
-        /// Ignores clicks on anything but a ThirdLoginInfo2 and anything before setup completes. A
+        /// Ignores clicks on anything but a ThirdLoginInfo and anything before setup completes. A
         /// provider flagged as mobile opens panel 6 in place; any other opens the web login page.
         /// </summary>
         public void ThirdLoginItemClick(object sender, ItemClickEventArgs e)
         {
-            if (!(e.ClickedItem is ThirdLoginInfo2 info)) return;
+            if (!(e.ClickedItem is ThirdLoginInfo info)) return;
             if (!AppManager.SetupCompletedSuccessfully) return;
             if (info.IsMobileProvider)
             {
@@ -1571,7 +1571,7 @@ namespace SeldaLor.ViewModels
         /// navigation happens. Tcs and Callback go with the parameter so ThirdLoginPage can
         /// complete the same result.
         /// </summary>
-        private async void NavigateToThirdPartyLogin(ThirdLoginInfo2 thirdLoginInfo)
+        private async void NavigateToThirdPartyLogin(ThirdLoginInfo thirdLoginInfo)
         {
             var providerName = thirdLoginInfo.Id;
             var dvWidth = thirdLoginInfo.Width == 0 ? 750 : thirdLoginInfo.Width;

@@ -74,7 +74,7 @@ namespace SeldaLor.ViewModels
                 {
                     if (model.ReturnValue)
                     {
-                        AuthenticationManager2.UserInfo = new UserInfo2
+                        AuthenticationManager2.UserInfo = new UserInfo
                         {
                             Id = model.Id,
                             Account = model.Account,

@@ -36,7 +36,7 @@ namespace SeldaLor.Controls.Advertising
             Unloaded += (sender, args) => Vm?.OnUnloaded();
         }
 
-        public async void Show(string adUnitId, TaskCompletionSource<ServiceResult> tcs, IAdSettingOptions options, Action<AdClickEventArgs2> clickHandler)
+        public async void Show(string adUnitId, TaskCompletionSource<ServiceResult> tcs, IAdSettingOptions options, Action<AdClickEventArgs> clickHandler)
         {
             if (Vm == null)
                 return;

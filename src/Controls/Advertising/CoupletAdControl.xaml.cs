@@ -28,7 +28,7 @@ namespace SeldaLor.Controls.Advertising
             Unloaded += (sender, args) => Vm?.OnUnloaded();
         }
 
-        public async void Show(string adUnitId,TaskCompletionSource<ServiceResult> tcs, IAdSettingOptions options , System.Action<AdClickEventArgs2> clickHandler)
+        public async void Show(string adUnitId,TaskCompletionSource<ServiceResult> tcs, IAdSettingOptions options , System.Action<AdClickEventArgs> clickHandler)
         {
             if (Vm == null)
                 return;

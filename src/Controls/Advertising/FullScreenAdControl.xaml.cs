@@ -44,7 +44,7 @@ namespace SeldaLor.Controls.Advertising
 
         public FullScreenAdViewModel Vm { get; set; }
 
-        public async void Show(string adUnitId, TaskCompletionSource<ServiceResult> tcs, IAdSettingOptions options, Action<AdClickEventArgs2> clickHandler)
+        public async void Show(string adUnitId, TaskCompletionSource<ServiceResult> tcs, IAdSettingOptions options, Action<AdClickEventArgs> clickHandler)
         {
             if (Vm == null)
             {

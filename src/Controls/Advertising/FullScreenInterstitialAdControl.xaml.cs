@@ -43,7 +43,7 @@ namespace SeldaLor.Controls.Advertising
         /// <summary>
         /// Async void, so callers cannot await it; they learn the outcome from tcs.
         /// </summary>
-        public async void Show(string adUnitId, TaskCompletionSource<ServiceResult> tcs, IAdSettingOptions options, Action<AdClickEventArgs2> clickHandler)
+        public async void Show(string adUnitId, TaskCompletionSource<ServiceResult> tcs, IAdSettingOptions options, Action<AdClickEventArgs> clickHandler)
         {
             if (Vm is null)
                 return;

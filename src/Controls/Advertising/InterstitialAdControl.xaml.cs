@@ -36,7 +36,7 @@ namespace SeldaLor.Controls.Advertising
         /// The popup opens before Init is called. If the awaited result is not true, the popup
         /// stays open.
         /// </summary>
-        public async void Show(string adUnitId, TaskCompletionSource<ServiceResult> tcs, IAdSettingOptions options, Action<AdClickEventArgs2> clickHandler)
+        public async void Show(string adUnitId, TaskCompletionSource<ServiceResult> tcs, IAdSettingOptions options, Action<AdClickEventArgs> clickHandler)
         {
             if (Vm == null)
 	            return;

@@ -3,7 +3,7 @@
  * IsOpen to true opens the popup, adds this control to the root panel if it is missing, loads the
  * page with the player's token and raises the open event through BubbleManager2. Setting it to
  * false, a tap on the grid, a failed navigation or a close request from the page all run Close,
- * which also raises the close event. Each navigation exposes a new BubbleExchanger2 to the page as
+ * which also raises the close event. Each navigation exposes a new BubbleExchanger to the page as
  * "external".
  */
 using System;
@@ -75,14 +75,14 @@ namespace SeldaLor.Controls.Bubble
         {
             // WebView only exposes objects added during NavigationStarting to the page being
             // loaded, so a new exchanger is registered on each navigation.
-            var exchanger = new BubbleExchanger2(BubbleWebView);
+            var exchanger = new BubbleExchanger(BubbleWebView);
             exchanger.CloseAction += ExchangerOnCloseAction;
             BubbleWebView.AddWebAllowedObject("external", exchanger);
         }
 
         private void ExchangerOnCloseAction(object sender, CloseWindowEventArgs e)
         {
-            if (!(sender is BubbleExchanger2 exchanger)) return;
+            if (!(sender is BubbleExchanger exchanger)) return;
             // Unsubscribing before Close stops this exchanger from triggering Close a second time.
             exchanger.CloseAction -= ExchangerOnCloseAction;
             Close();

@@ -78,7 +78,7 @@ namespace SeldaLor.Controls.Payment
 			this.Popup.IsOpen = this.IsOpen;
 		}
 
-		public Models.PayCommand2 PayObject { get; set; }
+		public Models.PayCommand PayObject { get; set; }
 
 		public TaskCompletionSource<Services.Core.Common.ServiceResult> Tcs { get; set; }
 	}

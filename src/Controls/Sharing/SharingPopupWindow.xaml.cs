@@ -73,7 +73,7 @@ namespace SeldaLor.Controls.Sharing
             Popup.IsOpen = IsOpen;
         }
 
-        public SharingCommand2 ShareObject { get; set; }
+        public SharingCommand ShareObject { get; set; }
 
         public TaskCompletionSource<ServiceResult> CompletionSource { get; set; }
     }

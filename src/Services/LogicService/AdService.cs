@@ -57,10 +57,10 @@ namespace SeldaLor.Services.LogicService
             string xml = target as string;
             if(!string.IsNullOrEmpty(xml))
             {
-                var xmlser = new XmlSerializer(typeof(AdUnit2));
+                var xmlser = new XmlSerializer(typeof(AdUnit));
                 using (var ms = new MemoryStream(Encoding.UTF8.GetBytes(xml)))
                 {
-                    if (xmlser.Deserialize(ms) is AdUnit2 ad)
+                    if (xmlser.Deserialize(ms) is AdUnit ad)
                     {
                         result.Tag = ad;
                     }

@@ -216,10 +216,10 @@ namespace SeldaLor.Services.LogicService
             {
                 if (!string.IsNullOrEmpty(xml))
                 {
-                    var xmlSerializer = new XmlSerializer(typeof(UserInfo2));
+                    var xmlSerializer = new XmlSerializer(typeof(UserInfo));
                     using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(xml)))
                     {
-                        if (xmlSerializer.Deserialize(stream) is UserInfo2 userInfo)
+                        if (xmlSerializer.Deserialize(stream) is UserInfo userInfo)
                         {
                             AuthenticationManager2.UserInfo = userInfo;
                             AuthenticationManager2.DetectType();

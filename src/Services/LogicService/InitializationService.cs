@@ -93,7 +93,7 @@ namespace SeldaLor.Services.LogicService
             return await transport.RequestAsync();
         }
         /// <summary>
-        /// Deserialises the XML reply as AppInfo2 and publishes it to the shared managers. The
+        /// Deserialises the XML reply as AppInfo and publishes it to the shared managers. The
         /// returned ServiceResult is always a fresh one, and empty or non-string input changes no
         /// state. XmlSerializer errors propagate to MService.ProcessResult, which turns them into a
         /// ParseJsonError result.
@@ -104,10 +104,10 @@ namespace SeldaLor.Services.LogicService
             string content = target as string;
             if (!String.IsNullOrEmpty(content))
             {
-                var serializer = new XmlSerializer(typeof(AppInfo2));
+                var serializer = new XmlSerializer(typeof(AppInfo));
                 using (MemoryStream stream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(content)))
                 {
-                    if (serializer.Deserialize(stream) is AppInfo2 appInfo)
+                    if (serializer.Deserialize(stream) is AppInfo appInfo)
                     {
                         AppManager.AppInfo = appInfo;
                         // This is copied even when appInfo.UserInfo is null, replacing any earlier

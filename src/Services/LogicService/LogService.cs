@@ -9,7 +9,7 @@ using SeldaLor.Services.Core;
 using SeldaLor.Services.Core.Common;
 using SeldaLor.Services.Core.Transport;
 using SeldaLor.Services.LogicService.Core;
-using SeldaLor.Utilities.DeviceInfo;
+using static SeldaLor.Utilities.DeviceInfo;
 using System.IO;
 using System.Runtime.Serialization.Json;
 using System.Text;

@@ -92,10 +92,10 @@ namespace SeldaLor.Services.LogicService
             var content = target as string;
             if (!string.IsNullOrEmpty(content))
             {
-                var serializer = new XmlSerializer(typeof(AssetsList2));
+                var serializer = new XmlSerializer(typeof(AssetsList));
                 using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(content)))
                 {
-                    if (serializer.Deserialize(stream) is AssetsList2 info)
+                    if (serializer.Deserialize(stream) is AssetsList info)
                     {
                         if (info?.Assets != null)
                         {

@@ -1,6 +1,6 @@
 /*
- * Lets a ComboBox selection bind two-way to a CountryCode2 source: values passing forward are left
- * untouched, and values coming back are narrowed to CountryCode2.
+ * Lets a ComboBox selection bind two-way to a CountryCode source: values passing forward are left
+ * untouched, and values coming back are narrowed to CountryCode.
  */
 using SeldaLor.Models;
 using Windows.UI.Xaml.Data;
@@ -37,9 +37,9 @@ namespace SeldaLor.Utilities.Converter
         /// <returns></returns>
         public object ConvertBack(object value, System.Type targetType, object parameter, string language)
         {
-            // A selection that is not a CountryCode2, or no selection at all, reaches the source
+            // A selection that is not a CountryCode, or no selection at all, reaches the source
             // as null, so the source setter must accept null.
-            return value as CountryCode2;
+            return value as CountryCode;
         }
     }
 }

@@ -21,8 +21,8 @@ namespace SeldaLor.Utilities.Selector
         protected override DataTemplate SelectTemplateCore(object item)
         {
             // This overload receives no container, so only the data decides; the direct cast
-            // throws for an item that is not ThirdLoginInfo2, and a null item throws as well.
-            if (!((ThirdLoginInfo2) item).IsMobileProvider)
+            // throws for an item that is not ThirdLoginInfo, and a null item throws as well.
+            if (!((ThirdLoginInfo) item).IsMobileProvider)
             {
                 return IconTemplate;
             }

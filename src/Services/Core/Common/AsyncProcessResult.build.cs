@@ -29,4 +29,11 @@ namespace SeldaLor.Services.Core.Common
             get;
         }
     }
+
+    [global::Windows.Foundation.Metadata.Version(16777216)]
+    [global::Windows.Foundation.Metadata.ExclusiveTo(typeof(AsyncProcessResult))]
+    [global::System.Runtime.InteropServices.Guid("F16736A6-F25C-4936-BA24-F61BF247A382")]
+    interface IAsyncProcessResultClass
+    {
+    }
 }

@@ -6,12 +6,22 @@ namespace SeldaLor.Services.Core.Common {
 	using Windows.Foundation;
 	using Windows.UI.Xaml.Interop;
 	using Windows.UI.Xaml.Data;
-	internal sealed partial class ServiceResult : global::SeldaLor.Services.Core.Common.IAsyncProcessResultClass {
+	public sealed partial class ServiceResult : global::SeldaLor.Services.Core.Common.IAsyncProcessResultClass {
 		// Class for storing information about the status of a user process.
 
 		// Private fields
 		private static ServiceResult _successResult;
 
+
+		// Instance properties: the error code (0 is success), its message, the exception behind it
+		// and the parsed reply that a service hands back.
+		public int ErrorCode { get; set; }
+
+		public string ErrorMessage { get; set; }
+
+		public global::System.Exception InnerException { get; set; }
+
+		public object Tag { get; set; }
 
 		// Instance methods defined on the Default interface
 		public bool ReturnValue {

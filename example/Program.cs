@@ -1,0 +1,27 @@
+// A game's calls into the library, in the order a game makes them. On Windows, inside a UWP app,
+// they reach the platform; elsewhere the first Windows Runtime call throws DllNotFoundException.
+using System;
+using System.Threading.Tasks;
+using SeldaLor;
+using SeldaLor.Models;
+
+internal static class Program
+{
+    private static async Task Main(string[] args)
+    {
+        var appKey = args.Length > 0 ? args[0] : "your-app-key";
+
+        var setup = await ApplicationManager.SetupAsync(appKey, true);
+        Console.WriteLine($"setup: {setup.ReturnValue} {setup.ErrorMessage}");
+
+        var signIn = await AuthenticationManager.AuthenticateAsync();
+        Console.WriteLine($"signed in: {AuthenticationManager.IsSignedIn}");
+
+        AdvertisingManager.ClickBannerAdEvent += (s, e) => Console.WriteLine("banner clicked");
+        var ad = await AdvertisingManager.ShowAd("banner-unit-id", AdType.Banner);
+        Console.WriteLine($"ad: {ad.ReturnValue}");
+
+        var rated = await ApplicationManager.IsRatingReviewedAsync();
+        Console.WriteLine($"rated: {rated.ReturnValue}");
+    }
+}
