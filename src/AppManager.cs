@@ -40,6 +40,7 @@ namespace SeldaLor
             {
                 // AppId
                 AppKey = appKey;
+                await DebugManager.SetEnableLogAsync(enableLog);
 
                 // The tracking session is opened before any event is sent, and authentication is
                 // set up before the initialization request goes out.

@@ -10,6 +10,10 @@ namespace SeldaLor
 
     public sealed partial class AssetsChangedEventArgs : IAssetsChangedEventArgsClass
     {
+        public IEnumerable<AssetsInfo> Assets { get; private set; }
+
+        public int EventType { get; private set; }
+
         internal AssetsChangedEventArgs(IEnumerable<AssetsInfo> assets, int eventType)
         {
             this.Assets = assets ?? throw new System.ArgumentNullException("assets");

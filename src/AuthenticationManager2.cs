@@ -10,7 +10,7 @@
  */
 using SeldaLor.Controls.User;
 using SeldaLor.Models;
-using SeldaLor.Services.Apis.Data;
+using UserCache = SeldaLor.Models.CacheUserData;
 using SeldaLor.Services.Core.Common;
 using SeldaLor.Utilities;
 using System;

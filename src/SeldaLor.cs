@@ -6,9 +6,9 @@
  * is the static properties, such as AppInfo, AppKey, SetupCompletedSuccessfully, IsSignedIn and
  * UserInfo. Overloaded methods carry Overload attributes (ShowAd1/ShowAd2,
  * SetupAsync1/SetupAsync2) because Windows Runtime metadata needs a distinct name for each
- * overload, and each public class is sealed, as a Windows Runtime component requires. In the shown
- * bodies each method returns the default of its return type, so async operations come back null,
- * counts come back 0 and no event is raised here.
+ * overload, and each public class is sealed, as a Windows Runtime component requires. Each member
+ * forwards in one line to the internal manager that does the work (ApplicationManager to
+ * AppManager); a member not yet joined returns the default of its return type.
  */
 using System;
 
@@ -140,25 +140,25 @@ namespace SeldaLor
         /// <summary>
         /// 应用变量
         /// </summary>
-        public static Models.AppInfo AppInfo { get; set; }
+        public static Models.AppInfo AppInfo { get => AppManager.AppInfo; set => AppManager.AppInfo = value; }
         /// <summary>
         /// 应用固定CP标识
         /// </summary>
-        public static string AppKey { get; }
+        public static string AppKey => AppManager.AppKey;
         /// <summary>
         /// 判断应用信息是否配置成功
         /// </summary>
-        public static bool SetupCompletedSuccessfully { get; }
+        public static bool SetupCompletedSuccessfully => AppManager.SetupCompletedSuccessfully;
         /// <summary>
         /// 异步操作 检查本地是否保存了互动评论记录
         /// </summary>
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> IsRatingReviewedAsync() { return default; }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> IsRatingReviewedAsync() => AppManager.IsRatingReviewedAsync();
         /// <summary>
         /// 异步操作 配置应用信息，这是一项必要的操作。
         /// </summary>
         /// <param name="appKey">固定CP标识，必须存在</param>
         [Windows.Foundation.Metadata.Overload("SetupAsync1")]
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> SetupAsync(String appKey) { return default; }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> SetupAsync(String appKey) => AppManager.SetupAsync(appKey);
 
         /// <summary>
         /// 异步操作 配置应用信息，这是一项必要的操作。
@@ -166,11 +166,11 @@ namespace SeldaLor
         /// <param name="appKey">固定CP标识，必须存在</param>
         /// <param name="enableLog">是否启用应用SDK的日志记录</param>
         [Windows.Foundation.Metadata.Overload("SetupAsync2")]
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> SetupAsync(String appKey, bool enableLog) { return default; }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> SetupAsync(String appKey, bool enableLog) => AppManager.SetupAsync(appKey, enableLog);
         /// <summary>
         /// 显示互动评论窗口
         /// </summary>
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> ShowRatingReviewAsync() { return default; }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> ShowRatingReviewAsync() => AppManager.ShowRatingReviewAsync();
     }
     /// <summary>
     /// 资源改变事件参数

@@ -12,6 +12,8 @@ namespace SeldaLor.Models
     /// </summary>
     public sealed partial class AssetsInfo
     {
+        public string Id { get; set; }
+
         /// <summary>
         /// Report asset used status.
         /// </summary>

@@ -7,5 +7,7 @@ namespace SeldaLor.Models
 {
     public sealed partial class AssetsList
     {
+        [XmlElement("Asset")]
+        public AssetsInfo[] Assets { get; set; }
     }
 }

@@ -8,6 +8,8 @@ namespace SeldaLor.Models
     [System.Xml.Serialization.XmlRoot("OAuth")]
     public sealed partial class CacheUserData : SeldaLor.Models.ICacheUserDataClass
     {
+        public string User { get; set; }
+        public UserHistoryItem[] ComboUsers { get; set; } = new UserHistoryItem[0];
     }
 
     [global::Windows.Foundation.Metadata.Version(16777216)]

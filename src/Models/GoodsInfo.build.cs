@@ -7,6 +7,7 @@ namespace SeldaLor.Models
 {
     public sealed partial class GoodsInfo : SeldaLor.Models.IGoodsInfoClass
     {
+        public string Price { get; set; }
     }
 
     [global::Windows.Foundation.Metadata.Version(16777216)]

@@ -7,6 +7,7 @@ namespace SeldaLor.Models
 {
     public sealed partial class Payment : SeldaLor.Models.IPaymentClass
     {
+        public string Url { get; set; }
     }
 
     [global::Windows.Foundation.Metadata.Version(16777216)]

@@ -7,6 +7,7 @@ namespace SeldaLor.Models
 {
     public sealed partial class Privacy : SeldaLor.Models.IPrivacyClass
     {
+        public string UserUrl { get; set; }
     }
 
     [global::Windows.Foundation.Metadata.Version(16777216)]

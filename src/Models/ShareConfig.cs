@@ -7,6 +7,8 @@ namespace SeldaLor.Models
     /// </summary>
     public sealed partial class ShareConfig
     {
+        public bool Open { get; set; }
+        public string Tags { get; set; }
         /// <summary>
         /// 支持的第三方客户端
         /// </summary>

@@ -7,6 +7,7 @@ namespace SeldaLor.Models
 {
     public sealed partial class Token : SeldaLor.Models.ITokenClass
     {
+        public string Id { get; set; }
     }
 
     [global::Windows.Foundation.Metadata.Version(16777216)]

@@ -13,6 +13,11 @@ namespace SeldaLor.Models
     [XmlRoot("User")]
     public sealed partial class UserBindingInfo
     {
+        [XmlIgnore]
+        public bool IsBindPhone { get; set; }
+        [XmlIgnore]
+        public bool IsBindEmail { get; set; }
+
         /// <summary>
         /// Is binded phone number.
         /// </summary>

@@ -21,6 +21,10 @@ namespace SeldaLor.Models
 	[DataContract]
 	internal sealed class CommandObject
 	{
+		[DataMember(Name = "command_type")]
+		public string CommandType { get; set; }
+		[DataMember(Name = "payload")]
+		public string Payload { get; set; }
 	}
 
 	/// <summary>
@@ -29,6 +33,12 @@ namespace SeldaLor.Models
 	[DataContract]
 	internal sealed class CommonResult
 	{
+		[DataMember(Name = "code")]
+		public string Code { get; set; }
+		[DataMember(Name = "message")]
+		public string Message { get; set; }
+		[DataMember(Name = "data")]
+		public string Data { get; set; }
 	}
 
 	/// <summary>
@@ -36,14 +46,18 @@ namespace SeldaLor.Models
 	/// </summary>
 	public sealed partial class CountryCode
 	{
+		public string Code { get; set; }
+		public string Country { get; set; }
+		public string TelAreaCode { get; set; }
 	}
 
 	/// <summary>
 	/// MEMU：错误信息类
 	/// </summary>
 	[XmlRoot("Error")]
-	internal sealed class ErrorInfo
+	public sealed class ErrorInfo
 	{
+		public string Code { get; set; }
 	}
 
 	/// <summary>
@@ -51,14 +65,19 @@ namespace SeldaLor.Models
 	/// </summary>
 	public sealed partial class PayChannel
 	{
+		public string Code { get; set; }
+		public string Country { get; set; }
+		public string Type { get; set; }
 	}
 
 	/// <summary>
 	/// MEMU：商品支付渠道类
 	/// </summary>
 	[XmlRoot("ROOT")]
-	internal sealed class GoodsPayChannel
+	public sealed class GoodsPayChannel
 	{
+		public GoodsInfo GoodsInfo { get; set; }
+		public PayChannel[] Channels { get; set; }
 	}
 
 	/// <summary>
@@ -67,6 +86,12 @@ namespace SeldaLor.Models
 	[DataContract]
 	internal sealed class GoogleGameAdCommand
 	{
+		[DataMember(Name = "ad_code")]
+		public string AdCode { get; set; }
+		[DataMember(Name = "width")]
+		public double Width { get; set; }
+		[DataMember(Name = "height")]
+		public double Height { get; set; }
 	}
 
 	/// <summary>
@@ -75,6 +100,14 @@ namespace SeldaLor.Models
 	[DataContract]
 	internal sealed class GoogleContentAdCommand
 	{
+		[DataMember(Name = "type")]
+		public AdLayout Type { get; set; }
+		[DataMember(Name = "ad_sense_url")]
+		public string AdSenseUrl { get; set; }
+		[DataMember(Name = "ad_client")]
+		public string AdClient { get; set; }
+		[DataMember(Name = "ad_slot")]
+		public string AdSlot { get; set; }
 	}
 
 	/// <summary>
@@ -98,6 +131,10 @@ namespace SeldaLor.Models
 	/// </summary>
 	internal sealed class GoogleContentAdSettings : IGoogleAdSettingOptions
 	{
+		public Windows.UI.Xaml.HorizontalAlignment HorizontalAlignment { get; set; }
+
+		public Windows.UI.Xaml.VerticalAlignment VerticalAlignment { get; set; }
+
 		/// <summary>
 		/// MEMU：宽度
 		/// </summary>
@@ -115,6 +152,10 @@ namespace SeldaLor.Models
 	[DataContract]
 	internal sealed class InitLanguageInfo
 	{
+		[DataMember(Name = "code")]
+		public string Code { get; set; }
+		[DataMember(Name = "data")]
+		public List<ThirdLoginProvider> Data { get; set; }
 	}
 
 	/// <summary>
@@ -123,6 +164,16 @@ namespace SeldaLor.Models
 	[DataContract]
 	internal sealed class ThirdLoginProvider
 	{
+		[DataMember(Name = "id")]
+		public string Id { get; set; }
+		[DataMember(Name = "icon")]
+		public string Icon { get; set; }
+		[DataMember(Name = "used")]
+		public bool Used { get; set; }
+		[DataMember(Name = "width")]
+		public int Width { get; set; }
+		[DataMember(Name = "height")]
+		public int Height { get; set; }
 	}
 
 	/// <summary>
@@ -130,14 +181,30 @@ namespace SeldaLor.Models
 	/// </summary>
 	public sealed partial class PayCommand
 	{
+		public string GoodsKey { get; set; }
+		public string Comment { get; set; }
+		public string CallbackId { get; set; }
+		public bool IsOnlyMsPay { get; set; }
+		public int PlayerLevel { get; set; }
 	}
 
 	/// <summary>
 	/// MEMU：微软支付信息类
 	/// </summary>
 	[XmlRoot("microsoft")]
-	internal sealed partial class MsPayInfo
+	public sealed partial class MsPayInfo
 	{
+		public string Result { get; set; }
+		public string OrderKey { get; set; }
+		public string TransactionId { get; set; }
+		public double Amount { get; set; }
+		public string Desc { get; set; }
+		public string CurrencyCode { get; set; }
+		public string NotifyUrl { get; set; }
+		public string SecretKey { get; set; }
+		public string ProductId { get; set; }
+		public string GoodsKeyJson { get; set; }
+
 		/// <summary>
 		/// MEMU：是否支付成功
 		/// </summary>
@@ -149,6 +216,9 @@ namespace SeldaLor.Models
 	/// </summary>
 	public sealed partial class ShareChannel
 	{
+		public string ProviderId { get; set; }
+		public string Desc { get; set; }
+
 		/// <summary>
 		/// MEMU：图标地址
 		/// </summary>
@@ -161,6 +231,8 @@ namespace SeldaLor.Models
 	[DataContract]
 	internal sealed class ShareResult
 	{
+		[DataMember(Name = "status")]
+		public string Status { get; set; }
 	}
 
 	/// <summary>
@@ -168,46 +240,64 @@ namespace SeldaLor.Models
 	/// </summary>
 	public sealed partial class SharingCommand
 	{
+		[DataMember(Name = "title")]
+		public string Title { get; set; }
+		[DataMember(Name = "content")]
+		public string Content { get; set; }
+		[DataMember(Name = "image_url")]
+		public string ImageUrl { get; set; }
+		[DataMember(Name = "link_url")]
+		public string LinkUrl { get; set; }
 	}
 
 	/// <summary>
 	/// MEMU：简单结果类
 	/// </summary>
 	[XmlRoot("root")]
-	internal sealed class SimpleResult
+	public sealed class SimpleResult
 	{
+		public string Result { get; set; }
+		public string ErrMsg { get; set; }
 	}
 
 	/// <summary>
 	/// MEMU：格式化结果类
 	/// </summary>
 	[XmlRoot("root")]
-	internal sealed class FormattedResult
+	public sealed class FormattedResult
 	{
+		public string Result { get; set; }
+		public string ErrCode { get; set; }
+		public string ErrMsg { get; set; }
 	}
 
 	/// <summary>
 	/// MEMU：使用资产结果类
 	/// </summary>
 	[XmlRoot("UseAsset")]
-	internal sealed class UseAssetResult
+	public sealed class UseAssetResult
 	{
+		public string Result { get; set; }
 	}
 
 	/// <summary>
 	/// MEMU：代码结果类
 	/// </summary>
 	[XmlRoot("Code")]
-	internal sealed class CodeResult
+	public sealed class CodeResult
 	{
+		public string Result { get; set; }
 	}
 
 	/// <summary>
 	/// MEMU：认证结果类
 	/// </summary>
 	[XmlRoot("root")]
-	internal sealed class CertificationResult
+	public sealed class CertificationResult
 	{
+		public string Result { get; set; }
+		public string ErrMsg { get; set; }
+		public string Age { get; set; }
 	}
 
 	/// <summary>
@@ -216,6 +306,10 @@ namespace SeldaLor.Models
 	[DataContract]
 	internal sealed class SystemTimeInfo
 	{
+		[DataMember(Name = "code")]
+		public string Code { get; set; }
+		[DataMember(Name = "data")]
+		public SystemTime Data { get; set; }
 	}
 
 	/// <summary>
@@ -223,6 +317,14 @@ namespace SeldaLor.Models
 	/// </summary>
 	public sealed partial class ThirdLoginInfo
 	{
+		public string Id { get; set; }
+		public string Icon { get; set; }
+		public bool IsMobileProvider { get; set; }
+		[XmlIgnore]
+		public bool IsUsed { get; set; }
+		public int Width { get; set; }
+		public int Height { get; set; }
+
 		/// <summary>
 		/// MEMU：是否绑定
 		/// </summary>
@@ -259,6 +361,23 @@ namespace SeldaLor.Models
 	[DataContract]
 	internal sealed partial class ThirdLoginResult
 	{
+		[DataMember(Name = "result")]
+		public string Result { get; set; }
+		[DataMember(Name = "id")]
+		public string Id { get; set; }
+		[DataMember(Name = "account")]
+		public string Account { get; set; }
+		[DataMember(Name = "account_full")]
+		public string AccountFull { get; set; }
+		[DataMember(Name = "token")]
+		public string Token { get; set; }
+		[DataMember(Name = "bind_phone")]
+		public string BindPhoneStr { get; set; }
+		[DataMember(Name = "bind_email")]
+		public string BindEmailStr { get; set; }
+		[DataMember(Name = "password_protected")]
+		public string PasswordProtectedStr { get; set; }
+
 		/// <summary>
 		/// MEMU：操作结果：success- 成功 failed -失败
 		/// </summary>
@@ -286,6 +405,10 @@ namespace SeldaLor.Models
 	[DataContract]
 	internal sealed class SystemTime
 	{
+		[DataMember(Name = "ts")]
+		public long Ts { get; set; }
+		[DataMember(Name = "is_holiday")]
+		public bool IsHoliday { get; set; }
 	}
 
 	#region 用户中心界面数据类及扩展方法
@@ -294,6 +417,20 @@ namespace SeldaLor.Models
 	/// </summary>
 	public sealed partial class UserInfo
 	{
+		public string Id { get; set; }
+		public string Account { get; set; }
+		public string AccountFull { get; set; }
+		public string Token { get; set; }
+		public int Age { get; set; }
+		[XmlIgnore]
+		public bool IsBindPhone { get; set; }
+		[XmlIgnore]
+		public bool IsBindEmail { get; set; }
+		[XmlIgnore]
+		public bool IsPasswordProtected { get; set; }
+		[XmlIgnore]
+		public UserType Type { get; set; }
+
 		/// <summary>
 		/// MEMU：是否手机绑定，false- 未绑定 true-已绑定
 		/// </summary>
@@ -360,13 +497,25 @@ namespace SeldaLor.Models
 	}
 	#endregion
 
+	/// <summary>
+	/// Whether the signed-in user is the first one on this device or replaces an earlier one.
+	/// </summary>
+	public enum UserType
+	{
+		None,
+		New,
+		Change,
+	}
+
 	#region 新建用户中心界面数据类及扩展方法
 	/// <summary>
 	/// 返回的用户数据
 	/// </summary>
 	[XmlRoot("User")]
-	internal sealed class NewAccountInfo
+	public sealed class NewAccountInfo
 	{
+		public string Account { get; set; }
+		public string Password { get; set; }
 	}
 	#endregion
 

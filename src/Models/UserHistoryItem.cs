@@ -3,6 +3,7 @@
  * hide a button in the item's template, and the remove handler asks for confirmation in a
  * MessageDialog before taking this entry out of the ComboBox's bound collection.
  */
+using System;
 using System.Collections.ObjectModel;
 using Windows.UI.Popups;
 using Windows.UI.Xaml;
@@ -12,8 +13,12 @@ using SeldaLor.Utilities;
 
 namespace SeldaLor.Models
 {
-	internal sealed class UserHistoryItem
+	public sealed class UserHistoryItem
     {
+        public string Account { get; set; }
+
+        public string Password { get; set; }
+
         internal async void OnRemove(object sender, RoutedEventArgs e)
         {
             // Works only when the sender sits inside a ComboBoxItem; otherwise no dialog is shown.

@@ -351,7 +351,7 @@ namespace SeldaLor.Utilities
 
 			// Captured once at construction, so later changes to the advertising id are not
 			// reflected here.
-			AdvertisingId = AdvertisingManager.AdvertisingId;
+			AdvertisingId = Windows.System.UserProfile.AdvertisingManager.AdvertisingId;
 			// Environment.TickCount is milliseconds since system start held in an int, so it turns
 			// negative after about 24.9 days of uptime.
 			TickCount = Environment.TickCount;

@@ -52,5 +52,19 @@ namespace SeldaLor.Utilities
 
             return root;
         }
+
+        /// <summary>
+        /// Walks up the visual tree from the given element, itself included, and returns the first
+        /// element of type T, or null when there is none.
+        /// </summary>
+        public static T GetParent<T>(object element) where T : DependencyObject
+        {
+            var current = element as DependencyObject;
+            while (current != null && !(current is T))
+            {
+                current = Windows.UI.Xaml.Media.VisualTreeHelper.GetParent(current);
+            }
+            return current as T;
+        }
     }
 }

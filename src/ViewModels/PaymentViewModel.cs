@@ -6,7 +6,7 @@
  * after a delay, and then the callback runs and the shared completion source gets a success
  * result.
  */
-using SeldaLor.Controls.Payments;
+using SeldaLor.Controls.Payment;
 using SeldaLor.Models;
 using SeldaLor.Services.Core.Common;
 using SeldaLor.ViewModels.Core;

@@ -10,7 +10,6 @@ using System;
 using SeldaLor.Bubble;
 using SeldaLor.Controls;
 using SeldaLor.Controls.Bubble;
-using SeldaLor.Services.Auth;
 using SeldaLor.Utilities;
 using Windows.UI.Core;
 using Windows.UI.Xaml;

@@ -10,7 +10,6 @@ using SeldaLor.Models;
 using SeldaLor.Services.Core;
 using SeldaLor.Services.Core.Common;
 using SeldaLor.Services.Core.Transport;
-using SeldaLor.Services.LogicService.Core;
 using System;
 using System.Globalization;
 using System.IO;

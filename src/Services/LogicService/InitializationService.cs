@@ -24,6 +24,7 @@ namespace SeldaLor.Services.LogicService
     using SeldaLor.Services.Core.Transport;
     using SeldaLor.Utilities;
     using System.Runtime.Serialization.Json;
+    using AppInfo = SeldaLor.Models.AppInfo;
 
     internal class InitializationService : MService
     {

@@ -8,7 +8,6 @@ using SeldaLor.Models;
 using SeldaLor.Services.Core;
 using SeldaLor.Services.Core.Common;
 using SeldaLor.Services.Core.Transport;
-using SeldaLor.Services.LogicService.Core;
 using static SeldaLor.Utilities.DeviceInfo;
 using System.IO;
 using System.Runtime.Serialization.Json;

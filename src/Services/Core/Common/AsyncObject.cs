@@ -18,7 +18,7 @@ namespace SeldaLor.Services.Core.Common
         {
             // Succeeded exactly when the result's ErrorCode is 0.
             ProcessState = args.Result.ReturnValue
-                               ? AsyncProcessState.Succeeded
+                               ? AsyncProcessState.Success
                                : AsyncProcessState.Failed;
         }
     }

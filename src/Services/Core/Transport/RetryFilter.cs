@@ -29,7 +29,7 @@ namespace SeldaLor.Services.Core.Transport
         public IAsyncOperationWithProgress<HttpResponseMessage, HttpProgress> SendRequestAsync(
             HttpRequestMessage request)
         {
-            return AsyncInfo.Run(async (token, progress) =>
+            return AsyncInfo.Run<HttpResponseMessage, HttpProgress>(async (token, progress) =>
             {
                 HttpResponseMessage response = null;
                 for (int i = 0; i < MaxRetries; i++)
