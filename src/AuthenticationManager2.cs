@@ -442,7 +442,7 @@ namespace SeldaLor
                 return true;
             }
 
-            if (CacheUserData.ComboUsers.Any(t => t.Account == account))
+            if (CacheUserData.ComboUsers.Any(t => t?.Account == account))
             {
                 return true;
             }

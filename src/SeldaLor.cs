@@ -195,15 +195,15 @@ namespace SeldaLor
         /// <summary>
         /// 异步操作 授权用户
         /// </summary>
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> AuthenticateAsync() { return default; }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> AuthenticateAsync() => AuthenticationManager2.AuthenticateAsync();
         /// <summary>
         /// 判断用户是否已经登录
         /// </summary>
-        public static bool IsSignedIn { get; }
+        public static bool IsSignedIn => AuthenticationManager2.IsSignedIn;
         /// <summary>
         /// 用户公共资料（如果登录）
         /// </summary>
-        public static Models.UserInfo UserInfo { get; set; }
+        public static Models.UserInfo UserInfo { get => AuthenticationManager2.UserInfo; set => AuthenticationManager2.UserInfo = value; }
     }
     /// <summary>
     /// 悬浮窗管理类
