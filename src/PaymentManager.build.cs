@@ -16,6 +16,13 @@ namespace SeldaLor
 {
     public sealed partial class PaymentManager : SeldaLor.IPaymentManagerClass
     {
+        public static event EventHandler<AssetsChangedEventArgs> AssetsChanged { add => PaymentManager2.AssetsChanged += value; remove => PaymentManager2.AssetsChanged -= value; }
+        public static IList<global::SeldaLor.Models.AssetsInfo> AssetsList { get => PaymentManager2.AssetsList; set => PaymentManager2.AssetsList = value; }
+        [global::Windows.Foundation.Metadata.Overload("OpenPayChannelAsync1")]
+        public static IAsyncOperation<global::SeldaLor.Services.Core.Common.ServiceResult> OpenPayChannelAsync(global::SeldaLor.Models.PayCommand payCommand) => PaymentManager2.OpenPayChannelAsync(payCommand);
+        [global::Windows.Foundation.Metadata.Overload("OpenPayChannelAsync2")]
+        [global::System.ObsoleteAttribute("This method is obsolete, please replace it with OpenPayChannelAsync(PayCommand)")]
+        public static IAsyncOperation<global::SeldaLor.Services.Core.Common.ServiceResult> OpenPayChannelAsync(string goodsKey, string comment, string callbackId, bool isMsOnly) => PaymentManager2.OpenPayChannelAsync(goodsKey, comment, callbackId, isMsOnly);
     }
 
     [Windows.Foundation.Metadata.Version(16777216)]

@@ -12,6 +12,8 @@ namespace SeldaLor
 {
     public sealed partial class SharingManager : SeldaLor.ISharingManagerClass
     {
+        public static IAsyncOperation<global::SeldaLor.Services.Core.Common.ServiceResult> OpenSharingChannelAsync(global::SeldaLor.Models.SharingCommand sharingCommand) => SharingManager2.OpenSharingChannelAsync(sharingCommand);
+        public static IAsyncOperation<global::SeldaLor.Services.Core.Common.ServiceResult> UploadImageAsync(global::Windows.Storage.Streams.IRandomAccessStreamWithContentType stream) => SharingManager2.UploadImageAsync(stream);
     }
 
     [global::Windows.Foundation.Metadata.Version(16777216)]

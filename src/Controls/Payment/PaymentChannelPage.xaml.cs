@@ -10,7 +10,7 @@ using SeldaLor.ViewModels;
 
 namespace SeldaLor.Controls.Payment
 {
-    sealed partial class PaymentChannelPage
+    sealed partial class PaymentChannelPage : Page
     {
         public PaymentChannelPage()
         {
