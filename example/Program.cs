@@ -21,6 +21,13 @@ internal static class Program
         var ad = await AdvertisingManager.ShowAd("banner-unit-id", AdType.Banner);
         Console.WriteLine($"ad: {ad.ReturnValue}");
 
+        PaymentManager.AssetsChanged += (s, e) => Console.WriteLine($"assets changed: {e.GetAssetsCount()}");
+        var paid = await PaymentManager.OpenPayChannelAsync(new PayCommand { GoodsKey = "goods-key", CallbackId = "callback-id" });
+        Console.WriteLine($"paid: {paid.ReturnValue}");
+
+        var shared = await SharingManager.OpenSharingChannelAsync(new SharingCommand { Title = "My game", LinkUrl = "https://game.example" });
+        Console.WriteLine($"shared: {shared.ReturnValue}");
+
         var rated = await ApplicationManager.IsRatingReviewedAsync();
         Console.WriteLine($"rated: {rated.ReturnValue}");
     }
