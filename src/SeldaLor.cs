@@ -213,19 +213,19 @@ namespace SeldaLor
         /// <summary>
         /// 订阅悬浮窗打开/关闭事件
         /// </summary>
-        public static event EventHandler<bool> BubbleOpenCloseEvent;
+        public static event EventHandler<bool> BubbleOpenCloseEvent { add => BubbleManager2.BubbleOpenCloseEvent += value; remove => BubbleManager2.BubbleOpenCloseEvent -= value; }
         /// <summary>
         /// 订阅Html5积分墙兑换码变化事件
         /// </summary>
-        public static event EventHandler<string> BubbleIntegralWallFirePwChangeEvents;
+        public static event EventHandler<string> BubbleIntegralWallFirePwChangeEvents { add => BubbleManager2.BubbleIntegralWallFirePwChangeEvents += value; remove => BubbleManager2.BubbleIntegralWallFirePwChangeEvents -= value; }
         /// <summary>
         /// 订阅Html5积分墙积分变化事件
         /// </summary>
-        public static event EventHandler<string> BubbleIntegralWallRewardsChanged;
+        public static event EventHandler<string> BubbleIntegralWallRewardsChanged { add => BubbleManager2.BubbleIntegralWallRewardsChanged += value; remove => BubbleManager2.BubbleIntegralWallRewardsChanged -= value; }
         /// <summary>
         /// 显示悬浮窗
         /// </summary>
-        public static void ShowBubble() { }
+        public static void ShowBubble() => BubbleManager2.ShowBubble();
     }
     /// <summary>
     /// 实名认证管理类
