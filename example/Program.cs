@@ -21,6 +21,12 @@ internal static class Program
         var ad = await AdvertisingManager.ShowAd("banner-unit-id", AdType.Banner);
         Console.WriteLine($"ad: {ad.ReturnValue}");
 
+        BubbleManager.BubbleOpenCloseEvent += (s, open) => Console.WriteLine($"bubble open: {open}");
+        BubbleManager.ShowBubble();
+
+        var cert = await CertificationManager.OpenCertificationAsync();
+        Console.WriteLine($"certified: {cert.ReturnValue}");
+
         var rated = await ApplicationManager.IsRatingReviewedAsync();
         Console.WriteLine($"rated: {rated.ReturnValue}");
     }

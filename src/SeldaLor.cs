@@ -238,34 +238,17 @@ namespace SeldaLor
         /// <param name="cardType">证件类型</param>
         /// <param name="cardId">证件编号</param>
         /// <param name="realName">真实姓名</param>
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> CertificateAsync(Models.CertificationType cardType, string cardId, string realName)
-        {
-            // None of the arguments is used to compute the result. The default for the
-            // IAsyncOperation interface type is null, so a call with any card type, ID or name,
-            // including empty or null strings, returns null.
-            return default;
-        }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> CertificateAsync(Models.CertificationType cardType, string cardId, string realName) => CertificationManager2.CertificateAsync((Models.IdDocumentType)cardType, cardId, realName);
         /// <summary>
         /// 异步操作，获取认证情况
         /// </summary>
         /// <returns></returns>
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> GetCertificationStatusAsync()
-        {
-            // As in CertificateAsync, the result is the default for the interface type, which is
-            // null, so callers get no operation object on which to await or attach a completion
-            // handler.
-            return default;
-        }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> GetCertificationStatusAsync() => CertificationManager2.GetCertificationStatusAsync();
         /// <summary>
         /// 异步操作，打开认证界面
         /// </summary>
         /// <returns></returns>
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> OpenCertificationAsync()
-        {
-            // This method also yields null. All three certification methods share the
-            // AsyncProcessResult result type, so a caller can handle their outcomes the same way.
-            return default;
-        }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> OpenCertificationAsync() => CertificationManager2.OpenCertificationAsync();
     }
     /// <summary>
     /// H5游戏管理类

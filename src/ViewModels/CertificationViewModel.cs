@@ -91,6 +91,7 @@ namespace SeldaLor.ViewModels
                 _callback = p.Callback;
                 _tcs = p.Tcs;
             }
+            Initialize();
         }
 
         private void Initialize()
