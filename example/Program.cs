@@ -28,6 +28,12 @@ internal static class Program
         var shared = await SharingManager.OpenSharingChannelAsync(new SharingCommand { Title = "My game", LinkUrl = "https://game.example" });
         Console.WriteLine($"shared: {shared.ReturnValue}");
 
+        BubbleManager.BubbleOpenCloseEvent += (s, open) => Console.WriteLine($"bubble open: {open}");
+        BubbleManager.ShowBubble();
+
+        var cert = await CertificationManager.OpenCertificationAsync();
+        Console.WriteLine($"certified: {cert.ReturnValue}");
+
         var rated = await ApplicationManager.IsRatingReviewedAsync();
         Console.WriteLine($"rated: {rated.ReturnValue}");
     }
