@@ -12,6 +12,7 @@ namespace SeldaLor.Models
     /// </summary>
     public sealed partial class AssetsInfo
     {
+        [DataMember]
         public string Id { get; set; }
 
         /// <summary>

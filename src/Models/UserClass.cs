@@ -21,9 +21,9 @@ namespace SeldaLor.Models
 	[DataContract]
 	internal sealed class CommandObject
 	{
-		[DataMember(Name = "command_type")]
+		[DataMember]
 		public string CommandType { get; set; }
-		[DataMember(Name = "payload")]
+		[DataMember]
 		public string Payload { get; set; }
 	}
 
@@ -86,11 +86,11 @@ namespace SeldaLor.Models
 	[DataContract]
 	internal sealed class GoogleGameAdCommand
 	{
-		[DataMember(Name = "ad_code")]
+		[DataMember]
 		public string AdCode { get; set; }
-		[DataMember(Name = "width")]
+		[DataMember]
 		public double Width { get; set; }
-		[DataMember(Name = "height")]
+		[DataMember]
 		public double Height { get; set; }
 	}
 
@@ -100,13 +100,13 @@ namespace SeldaLor.Models
 	[DataContract]
 	internal sealed class GoogleContentAdCommand
 	{
-		[DataMember(Name = "type")]
+		[DataMember]
 		public AdLayout Type { get; set; }
-		[DataMember(Name = "ad_sense_url")]
+		[DataMember]
 		public string AdSenseUrl { get; set; }
-		[DataMember(Name = "ad_client")]
+		[DataMember]
 		public string AdClient { get; set; }
-		[DataMember(Name = "ad_slot")]
+		[DataMember]
 		public string AdSlot { get; set; }
 	}
 
@@ -181,10 +181,15 @@ namespace SeldaLor.Models
 	/// </summary>
 	public sealed partial class PayCommand
 	{
+		[DataMember]
 		public string GoodsKey { get; set; }
+		[DataMember]
 		public string Comment { get; set; }
+		[DataMember]
 		public string CallbackId { get; set; }
+		[DataMember]
 		public bool IsOnlyMsPay { get; set; }
+		[DataMember]
 		public int PlayerLevel { get; set; }
 	}
 
@@ -240,13 +245,13 @@ namespace SeldaLor.Models
 	/// </summary>
 	public sealed partial class SharingCommand
 	{
-		[DataMember(Name = "title")]
+		[DataMember]
 		public string Title { get; set; }
-		[DataMember(Name = "content")]
+		[DataMember]
 		public string Content { get; set; }
-		[DataMember(Name = "image_url")]
+		[DataMember]
 		public string ImageUrl { get; set; }
-		[DataMember(Name = "link_url")]
+		[DataMember]
 		public string LinkUrl { get; set; }
 	}
 
