@@ -55,35 +55,35 @@ namespace SeldaLor
         /// <summary>
         /// 订阅广告（Banner）点击事件
         /// </summary>
-        public static event EventHandler<Models.AdClickEventArgs> ClickBannerAdEvent;
+        public static event EventHandler<Models.AdClickEventArgs> ClickBannerAdEvent { add => AdvertisingManager2.ClickBannerAdEvent += value; remove => AdvertisingManager2.ClickBannerAdEvent -= value; }
         /// <summary>
         /// 订阅广告（Couplet）点击事件
         /// </summary>
-        public static event EventHandler<Models.AdClickEventArgs> ClickCoupletAdEvent;
+        public static event EventHandler<Models.AdClickEventArgs> ClickCoupletAdEvent { add => AdvertisingManager2.ClickCoupletAdEvent += value; remove => AdvertisingManager2.ClickCoupletAdEvent -= value; }
         /// <summary>
         /// 订阅广告（Interstitial）点击事件
         /// </summary>
-        public static event EventHandler<Models.AdClickEventArgs> ClickInterstitialAdEvent;
+        public static event EventHandler<Models.AdClickEventArgs> ClickInterstitialAdEvent { add => AdvertisingManager2.ClickInterstitialAdEvent += value; remove => AdvertisingManager2.ClickInterstitialAdEvent -= value; }
         /// <summary>
         /// 订阅全屏广告点击事件
         /// </summary>
-        public static event EventHandler<Models.AdClickEventArgs> ClickFullScreenAdEvent;
+        public static event EventHandler<Models.AdClickEventArgs> ClickFullScreenAdEvent { add => AdvertisingManager2.ClickFullScreenAdEvent += value; remove => AdvertisingManager2.ClickFullScreenAdEvent -= value; }
         /// <summary>
         /// 订阅全屏插屏广告点击事件
         /// </summary>
-        public static event EventHandler<Models.AdClickEventArgs> ClickFullScreenInterstitalAdEvent;
+        public static event EventHandler<Models.AdClickEventArgs> ClickFullScreenInterstitalAdEvent { add => AdvertisingManager2.ClickFullScreenInterstitalAdEvent += value; remove => AdvertisingManager2.ClickFullScreenInterstitalAdEvent -= value; }
         /// <summary>
         /// 设置游戏退出时弹出展示的广告位ID
         /// </summary>
         /// <param name="exitAdUnitId">退出广告的广告位ID</param>
-        public static void SetupExitAdUnitId(string exitAdUnitId) { }
+        public static void SetupExitAdUnitId(string exitAdUnitId) => AdvertisingManager2.SetupExitAdUnitId(exitAdUnitId);
         /// <summary>
         /// 展示广告
         /// </summary>
         /// <param name="adUnitId">广告位ID</param>
         /// <param name="adType">广告类型</param>
         [Windows.Foundation.Metadata.Overload("ShowAd1")]
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> ShowAd(string adUnitId, Models.AdType adType) { return default; }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> ShowAd(string adUnitId, Models.AdType adType) => AdvertisingManager2.ShowAd(adUnitId, (Models.AdSlotType)adType);
         /// <summary>
         /// 展示广告
         /// </summary>
@@ -91,46 +91,46 @@ namespace SeldaLor
         /// <param name="adType">广告类型</param>
         /// <param name="options">广告配置</param>
         [Windows.Foundation.Metadata.Overload("ShowAd2")]
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> ShowAd(string adUnitId, Models.AdType adType, Models.IAdSettingOptions options) { return default; }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> ShowAd(string adUnitId, Models.AdType adType, Models.IAdSettingOptions options) => AdvertisingManager2.ShowAd(adUnitId, (Models.AdSlotType)adType, options);
         /// <summary>
         /// 调用该接口可以展示 Google 广告
         /// </summary>
         /// <param name="adCode">Google 广告的代码</param>
         /// <param name="options">Google 广告的配置</param>
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> ShowGoogleAd(string adCode, Models.GoogleGameAdSettingOptions options) { return default; }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> ShowGoogleAd(string adCode, Models.GoogleGameAdSettingOptions options) => AdvertisingManager2.ShowGoogleAd(adCode, options);
         /// <summary>
         /// 显示横幅广告
         /// </summary>
         /// <param name="adSenseUri">广告位路径</param>
         /// <param name="adClient">广告位客户</param>
         /// <param name="adSlot">广告槽</param>
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> ShowGoogleAdBanner(string adSenseUri, string adClient, string adSlot) { return default; }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> ShowGoogleAdBanner(string adSenseUri, string adClient, string adSlot) => AdvertisingManager2.ShowGoogleAdBanner(adSenseUri, adClient, adSlot);
         /// <summary>
         /// 显示左侧对联广告
         /// </summary>
         /// <param name="adSenseUri">广告位路径</param>
         /// <param name="adClient">广告位客户</param>
         /// <param name="adSlot">广告槽</param>
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> ShowGoogleAdCoupletLeft(string adSenseUri, string adClient, string adSlot) { return default; }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> ShowGoogleAdCoupletLeft(string adSenseUri, string adClient, string adSlot) => AdvertisingManager2.ShowGoogleAdCoupletLeft(adSenseUri, adClient, adSlot);
         /// <summary>
         /// 显示右侧对联广告
         /// </summary>
         /// <param name="adSenseUri">广告位路径</param>
         /// <param name="adClient">广告位客户</param>
         /// <param name="adSlot">广告槽</param>
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> ShowGoogleAdCoupletRight(string adSenseUri, string adClient, string adSlot) { return default; }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> ShowGoogleAdCoupletRight(string adSenseUri, string adClient, string adSlot) => AdvertisingManager2.ShowGoogleAdCoupletRight(adSenseUri, adClient, adSlot);
         /// <summary>
         /// 显示表格广告
         /// </summary>
         /// <param name="adSenseUri">广告位路径</param>
         /// <param name="adClient">广告位客户</param>
         /// <param name="adSlot">广告槽</param>
-        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> ShowGoogleAdTable(string adSenseUri, string adClient, string adSlot) { return default; }
+        public static Windows.Foundation.IAsyncOperation<Services.Core.Common.ServiceResult> ShowGoogleAdTable(string adSenseUri, string adClient, string adSlot) => AdvertisingManager2.ShowGoogleAdTable(adSenseUri, adClient, adSlot);
         /// <summary>
         /// 显示应用内广告消息
         /// </summary>
         /// <param name="args">激活事件的信息参数</param>
-        public static void ToastAd(IActivatedEventArgs args) { }
+        public static void ToastAd(IActivatedEventArgs args) => AdvertisingManager2.ToastAd(args);
     }
     /// <summary>
     /// 应用管理类

@@ -1,6 +1,7 @@
 /*
- * Adds integer views of the ad unit's refresh and popup times, parsed from string properties of
- * the same partial class. Missing values read as zero.
+ * An ad unit as the ad list reply gives it: its slot type, its ads, and integer views of its
+ * refresh and popup times, parsed from string properties of the same partial class. Missing
+ * values read as zero.
  */
 using System.Xml.Serialization;
 
@@ -11,6 +12,23 @@ namespace SeldaLor.Models
     /// </summary>
     public sealed partial class AdUnit
     {
+        /// <summary>
+        /// The slot type as the XML reply gives it, a digit that AdType's XmlEnum names map.
+        /// </summary>
+        [XmlElement("Type")]
+        public AdType AdType { get; set; }
+
+        /// <summary>
+        /// The slot type; AdType and AdSlotType carry the same values.
+        /// </summary>
+        internal AdSlotType Type => (AdSlotType)AdType;
+
+        /// <summary>
+        /// The ads of this unit.
+        /// </summary>
+        [XmlElement("Ad")]
+        public Advertisement[] Advertisement { get; set; }
+
         /// <summary>
         /// The refresh time as the XML reply gives it, in seconds.
         /// </summary>

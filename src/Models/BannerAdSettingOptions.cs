@@ -1,3 +1,5 @@
+using Windows.UI.Xaml;
+
 namespace SeldaLor.Models
 {
     /// <summary>
@@ -10,5 +12,15 @@ namespace SeldaLor.Models
         /// <para>Default:false.</para>
         /// </summary>
         public bool DisplayCloseButton { get; set; }
+
+        /// <summary>
+        /// Where the banner sits across the window.
+        /// </summary>
+        public HorizontalAlignment HorizontalAlignment { get; set; }
+
+        /// <summary>
+        /// Where the banner sits down the window.
+        /// </summary>
+        public VerticalAlignment VerticalAlignment { get; set; }
     }
 }

@@ -1,3 +1,5 @@
+using Windows.UI.Xaml;
+
 namespace SeldaLor.Models
 {
     /// <summary>
@@ -10,5 +12,15 @@ namespace SeldaLor.Models
         /// <para>Default:false.</para>
         /// </summary>
         public bool DisplayCloseButton { get; set; }
+
+        /// <summary>
+        /// Which sides of the couplet are shown.
+        /// </summary>
+        public CoupletDisplayMode CoupletDisplayMode { get; set; }
+
+        /// <summary>
+        /// Where both sides sit down the window.
+        /// </summary>
+        public VerticalAlignment VerticalAlignment { get; set; }
     }
 }

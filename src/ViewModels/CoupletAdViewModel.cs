@@ -110,7 +110,7 @@ namespace SeldaLor.ViewModels
                 ControlVerticalAlignment = couplet.VerticalAlignment;
                 // Only the two single-side modes change anything; any other mode keeps both sides
                 // enabled.
-                switch (couplet.CoupletDisplayMode)
+                switch ((CoupletDisplaySide)couplet.CoupletDisplayMode)
                 {
                     case CoupletDisplaySide.LeftOnly:
                         RightEnable = false;

@@ -64,7 +64,7 @@ namespace SeldaLor.Controls.Advertising
             // close.
             Window.Current.SizeChanged += Current_SizeChanged;
 
-            await Vm.Init(adUnitId, AdSlotType.FullScreen, tcs, options, () =>
+            Vm.Init(adUnitId, AdSlotType.FullScreen, tcs, options, () =>
             {
                 DispatcherHelper.SafeInvoke(() =>
                 {
