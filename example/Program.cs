@@ -34,6 +34,8 @@ internal static class Program
         var cert = await CertificationManager.OpenCertificationAsync();
         Console.WriteLine($"certified: {cert.ReturnValue}");
 
+        H5GameManager.Start("https://game.example/h5/index.html");
+
         var rated = await ApplicationManager.IsRatingReviewedAsync();
         Console.WriteLine($"rated: {rated.ReturnValue}");
     }

@@ -7,8 +7,8 @@
  * UserInfo. Overloaded methods carry Overload attributes (ShowAd1/ShowAd2,
  * SetupAsync1/SetupAsync2) because Windows Runtime metadata needs a distinct name for each
  * overload, and each public class is sealed, as a Windows Runtime component requires. Each member
- * forwards in one line to the internal manager that does the work (ApplicationManager to
- * AppManager); a member not yet joined returns the default of its return type.
+ * forwards in one line to the manager that does the work (ApplicationManager to AppManager,
+ * AdvertisingManager to AdvertisingManager2, H5GameManager to H5GameLauncher, and so on).
  */
 using System;
 
@@ -259,6 +259,6 @@ namespace SeldaLor
         /// 启动H5游戏
         /// </summary>
         /// <param name="uri">游戏链接</param>
-        public static void Start(string uri) { }
+        public static void Start(string uri) => H5GameLauncher.Start(uri);
     }
 }

@@ -10,19 +10,19 @@ namespace SeldaLor.Models
     [DataContract]
     internal sealed class AdCommand
     {
-        [DataMember(Name = "ad_type")]
+        [DataMember]
         public AdSlotType AdType { get; set; }
-        [DataMember(Name = "ad_unit")]
+        [DataMember]
         public string AdUnit { get; set; }
-        [DataMember(Name = "display_close_button")]
+        [DataMember]
         public bool DisplayCloseButton { get; set; }
-        [DataMember(Name = "horizontal_alignment")]
+        [DataMember]
         public HorizontalAlignment HorizontalAlignment { get; set; }
-        [DataMember(Name = "vertical_alignment")]
+        [DataMember]
         public VerticalAlignment VerticalAlignment { get; set; }
-        [DataMember(Name = "couplet_mode")]
+        [DataMember]
         public CoupletDisplayMode CoupletMode { get; set; }
-        [DataMember(Name = "continue_login")]
+        [DataMember]
         public bool ContinueLogin { get; set; }
     }
 }
