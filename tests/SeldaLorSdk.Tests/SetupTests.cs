@@ -75,6 +75,12 @@ namespace SeldaLor.Tests
         }
 
         [Fact]
+        public async Task EventsAreNotTrackedBeforeSetup()
+        {
+            Assert.Equal(100, (await TrackEventManager.TrackEventAsync("init_req_start", "").AsTask()).ErrorCode);
+        }
+
+        [Fact]
         public async Task RatingStateIsReadBack()
         {
             var reviewed = await ReplyTransport.Send<AuthenticationService>("ISRATINGREVIEW", "1");
