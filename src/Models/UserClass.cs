@@ -68,6 +68,7 @@ namespace SeldaLor.Models
 		public string Code { get; set; }
 		public string Country { get; set; }
 		public string Type { get; set; }
+		public string Icon { get; set; }
 	}
 
 	/// <summary>
@@ -324,6 +325,7 @@ namespace SeldaLor.Models
 	{
 		public string Id { get; set; }
 		public string Icon { get; set; }
+		public string Path { get; set; }
 		public bool IsMobileProvider { get; set; }
 		[XmlIgnore]
 		public bool IsUsed { get; set; }
