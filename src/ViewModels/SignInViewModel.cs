@@ -625,14 +625,14 @@ namespace SeldaLor.ViewModels
                 // the item is skipped.
                 if (!string.IsNullOrEmpty(languageItem.LanguageCodes.FirstOrDefault(t => t.ToLower() == AppManager.DisplayLanguage.ToLower())))
                 {
-                    SelectedUiLanguage = languageItem;
+                    SetProperty(ref _selectedUiLanguage, languageItem, nameof(SelectedUiLanguage));
                     break;
                 }
             }
 
             if (SelectedUiLanguage == null)
             {
-                SelectedUiLanguage = UiLanguageList.FirstOrDefault(t => t.LanguageName == "English");
+                SetProperty(ref _selectedUiLanguage, UiLanguageList.FirstOrDefault(t => t.LanguageName == "English"), nameof(SelectedUiLanguage));
             }
             MobileCodeBtnContent = MobileLoginCodeBtnContent = EmailCodeBtnContent = ResourceLoaderHelper.GetString("GetCodeButton/Content");
         }
@@ -918,6 +918,7 @@ namespace SeldaLor.ViewModels
             if (!result.ReturnValue)
             {
                 UpdateErrorTipsByErrorCode(612);
+                HideLoading();
                 return;
             }
             await TrackEventManager.TrackEventAsync("press_guest_sign_up_btn");
