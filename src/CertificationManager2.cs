@@ -549,8 +549,5 @@ namespace SeldaLor
     [global::System.Runtime.InteropServices.Guid("5F773D51-6277-4427-B9F4-E420049CBB4E")]
     interface ICertificationManagerStatic
     {
-        global::Windows.Foundation.IAsyncOperation<global::SeldaLor.Services.Core.Common.ServiceResult> CertificateAsync(global::SeldaLor.Models.CertificationType cardType, string cardId, string realName);
-        global::Windows.Foundation.IAsyncOperation<global::SeldaLor.Services.Core.Common.ServiceResult> GetCertificationStatusAsync();
-        global::Windows.Foundation.IAsyncOperation<global::SeldaLor.Services.Core.Common.ServiceResult> OpenCertificationAsync();
     }
 }

@@ -160,7 +160,7 @@ namespace SeldaLor.ViewModels
 
             IsLoading = true;
             // A ReturnValue of true means verified; otherwise ErrorCode picks the hint text.
-            ServiceResult result = await CertificationManager2.CertificateAsync(IdDocumentType.MainlandIdCard, CardId, RealName);
+            ServiceResult result = await CertificationManager2.CertificateAsync(SelectedCardTypeItem.CardType, CardId, RealName);
             if (result.ReturnValue)
             {
                 // 认证成功
