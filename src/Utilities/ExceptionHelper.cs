@@ -4,6 +4,7 @@
  * logging is switched on.
  */
 using System;
+using System.IO;
 using System.Threading.Tasks;
 using Windows.Storage;
 
@@ -13,24 +14,30 @@ namespace SeldaLor.Utilities
     {
         private const string LogFileName = "SeldaLorLog.txt";
 
-        private static async Task<StorageFile> GetLogFileAsync()
+        private static string _logFilePath;
+
+        /// <summary>
+        /// The log file in the app's local folder, unless set before the first write.
+        /// </summary>
+        internal static string LogFilePath
         {
-            return await ApplicationData.Current.LocalFolder.CreateFileAsync(LogFileName, CreationCollisionOption.OpenIfExists);
+            get => _logFilePath ?? (_logFilePath = Path.Combine(ApplicationData.Current.LocalFolder.Path, LogFileName));
+            set => _logFilePath = value;
         }
 
-        internal static async Task WriteAsync(string text)
+        internal static Task WriteAsync(string text)
         {
-            await FileIO.AppendTextAsync(await GetLogFileAsync(), text + Environment.NewLine);
+            return File.AppendAllTextAsync(LogFilePath, text + Environment.NewLine);
         }
 
         internal static async Task<string> ReadAsync()
         {
-            return await FileIO.ReadTextAsync(await GetLogFileAsync());
+            return File.Exists(LogFilePath) ? await File.ReadAllTextAsync(LogFilePath) : string.Empty;
         }
 
-        internal static async Task ResetAsync()
+        internal static Task ResetAsync()
         {
-            await FileIO.WriteTextAsync(await GetLogFileAsync(), string.Empty);
+            return File.WriteAllTextAsync(LogFilePath, string.Empty);
         }
 
         internal static async Task ShowError(string message, Exception ex = null)

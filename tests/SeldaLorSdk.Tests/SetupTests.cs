@@ -5,6 +5,7 @@ using SeldaLor.Services.Core;
 using SeldaLor.Services.Core.Common;
 using SeldaLor.Services.Core.Transport;
 using SeldaLor.Services.LogicService;
+using SeldaLor.Utilities;
 using Xunit;
 
 namespace SeldaLor.Tests
@@ -72,6 +73,32 @@ namespace SeldaLor.Tests
 
             var broken = await ReplyTransport.Send<InitializationService>("INITLAN", "{not json");
             Assert.Equal(0x1009, broken.ErrorCode);
+        }
+
+        [Fact]
+        public async Task RequestsAreLoggedUnlessTheTransportTurnsItOff()
+        {
+            ExceptionHelper.LogFilePath = System.IO.Path.GetTempFileName();
+            await DebugManager.SetEnableLogAsync(true);
+            try
+            {
+                var quiet = new ReplyTransport(MServiceManager.GetService<InitializationService>(), "QUIETCMD", "<Error><Code>610</Code></Error>") { EnableLog = false };
+                await quiet.RequestAsync();
+                await ReplyTransport.Send<InitializationService>("LOGGEDCMD", "<Error><Code>610</Code></Error>");
+
+                var log = "";
+                for (var i = 0; i < 50 && !log.Contains("LOGGEDCMD"); i++)
+                {
+                    await Task.Delay(100);
+                    log = await ExceptionHelper.ReadAsync();
+                }
+                Assert.Contains("LOGGEDCMD : 610", log);
+                Assert.DoesNotContain("QUIETCMD", log);
+            }
+            finally
+            {
+                await DebugManager.SetEnableLogAsync(false);
+            }
         }
 
         [Fact]

@@ -3,7 +3,8 @@
  * and properties, then RequestAsync records timing, marks the Sender as processing and awaits the
  * subclass's OnRequestAsync. A subclass sends the request and hands the raw response text to
  * EndRequest. EndRequest turns it into a ServiceResult through an empty-body check, XML error
- * parsing or the service's ProcessResult, then tags the result and notifies the Sender. Sign
+ * parsing or the service's ProcessResult, then tags the result, logs it to DebugManager unless
+ * EnableLog is off, and notifies the Sender. Sign
  * builds an HMAC-SHA1 signature over the sorted Parameters, keyed with the app key.
  */
 using System;
@@ -197,6 +198,12 @@ namespace SeldaLor.Services.Core.Transport
             if (Tag != null)
             {
                 result.Tag = Tag;
+            }
+            // Every request is logged unless the caller turned it off, as DebugService does for its own.
+            if (EnableLog)
+            {
+                if (result.ReturnValue) DebugManager.LogInfo($"{ParseCommand} {Path}: ok");
+                else DebugManager.LogError($"{ParseCommand} {Path}: {result.ErrorCode} {result.ErrorMessage}");
             }
             // The Sender, when present, is notified only after the result is final and tagged.
             Sender?.OnProcessCompleted(new AsyncEventArgs(result));
