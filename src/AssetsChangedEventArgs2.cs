@@ -20,6 +20,9 @@ namespace SeldaLor
             this.EventType = eventType;
         }
 
+        /// <summary>
+        /// 获得已经刷新或者无效刷新的数量
+        /// </summary>
         public int GetAssetsCount()
         {
             return this.Assets.Count();

@@ -183,9 +183,6 @@ namespace SeldaLor
         /// with a public getter, as a Windows Runtime component allows.
         /// </summary>
         internal AssetsChangedEventArgs() { }
-        /// <summary>
-        /// 获得已经刷新或者无效刷新的数量
-        /// </summary>
     }
     /// <summary>
     /// 授权操作管理类

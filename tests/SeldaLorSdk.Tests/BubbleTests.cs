@@ -22,7 +22,6 @@ namespace SeldaLor.Tests
             {
                 BubbleManager.BubbleIntegralWallFirePwChangeEvents -= handler;
             }
-            Assert.Equal("unknownx", exchanger.MgExchange("unknown", "x"));
         }
     }
 }

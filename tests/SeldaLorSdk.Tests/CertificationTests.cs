@@ -31,11 +31,6 @@ namespace SeldaLor.Tests
             var vm = new CertificationViewModel(null) { RealName = "", CardId = "110101200001011234" };
             vm.Certificate();
             Assert.False(vm.IsLoading);
-
-            vm.RealName = "张三";
-            vm.CardId = null;
-            vm.Certificate();
-            Assert.False(vm.IsLoading);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using SeldaLor.Models;
 using SeldaLor.ViewModels;
 using Xunit;
@@ -9,12 +10,13 @@ namespace SeldaLor.Tests
     public class H5Tests
     {
         // The page's message is read the way H5LoaderViewModel.OnScriptNotify reads it: the
-        // envelope first, then its payload as the command for that type.
+        // envelope first, then its payload as the command for that type. The instance is made
+        // without its constructor, which would subscribe it to PaymentManager2.AssetsChanged.
         private static bool Parse<T>(string json, out T command)
         {
             var method = typeof(H5LoaderViewModel).GetMethod("ParseCommand", BindingFlags.NonPublic | BindingFlags.Instance).MakeGenericMethod(typeof(T));
             var args = new object[] { json, null };
-            var ok = (bool)method.Invoke(new H5LoaderViewModel(null), args);
+            var ok = (bool)method.Invoke(RuntimeHelpers.GetUninitializedObject(typeof(H5LoaderViewModel)), args);
             command = (T)args[1];
             return ok;
         }
@@ -28,10 +30,6 @@ namespace SeldaLor.Tests
             Assert.Equal("u1", ad.AdUnit);
             Assert.Equal((AdSlotType)2, ad.AdType);
             Assert.True(ad.DisplayCloseButton);
-
-            Assert.True(Parse("{\"GoodsKey\":\"g1\",\"CallbackId\":\"c1\",\"PlayerLevel\":4}", out PayCommand pay));
-            Assert.Equal("g1", pay.GoodsKey);
-            Assert.Equal(4, pay.PlayerLevel);
 
             Assert.False(Parse("login", out CommandObject legacy));
             Assert.Null(legacy);

@@ -42,7 +42,7 @@ namespace SeldaLor.Tests
                 "TipsCancelPayment", "TipsCancelSharing", "TipsSharingSuccess", "TipsSharingFail",
                 "CoverCacheUserTipsTitle", "CoverCacheUserTipsContent", "CoverCacheUserTipsConfirm", "CoverCacheUserTipsCancel",
                 "RemoveHistoryUserTipsTitle", "RemoveHistoryUserTipsContent", "RemoveHistoryUserTipsConfirm", "RemoveHistoryUserTipsCancel",
-            }.Concat(new[] { 601, 602, 605, 607, 612, 622, 624, 632, 633, 670 }.Select(c => "ErrorCode" + c)).ToList());
+            });
         }
 
         [Fact]

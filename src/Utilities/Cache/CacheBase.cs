@@ -6,11 +6,9 @@
  */
 using System;
 using System.Collections.Generic;
-using System.Net.Http;
-using System.Security.Cryptography;
-using System.Text;
 using System.Threading.Tasks;
 using Windows.Storage;
+using Windows.Web.Http;
 
 namespace SeldaLor.Utilities.Cache
 {
@@ -34,10 +32,7 @@ namespace SeldaLor.Utilities.Cache
         /// </summary>
         public static string GetCacheFileName(Uri uri)
         {
-            using (var md5 = MD5.Create())
-            {
-                return BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(uri.ToString()))).Replace("-", string.Empty);
-            }
+            return uri.ToString().Md5();
         }
 
         protected abstract Task<T> InitializeTypeAsync(StorageFile file);
@@ -89,9 +84,9 @@ namespace SeldaLor.Utilities.Cache
             {
                 return cached;
             }
-            var bytes = await Http.GetByteArrayAsync(uri);
+            var buffer = await Http.GetBufferAsync(uri);
             var file = await folder.CreateFileAsync(name, CreationCollisionOption.ReplaceExisting);
-            await FileIO.WriteBytesAsync(file, bytes);
+            await FileIO.WriteBufferAsync(file, buffer);
             return file;
         }
 
