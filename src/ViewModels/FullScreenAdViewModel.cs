@@ -43,7 +43,8 @@ namespace SeldaLor.ViewModels
         /// </summary>
         private DispatcherTimer _codeTimer;
         /// <summary>
-        /// Only StopTimer sets this to true, and Close refuses to finish while it is false.
+        /// Only StopTimer sets this to true, and Close refuses to finish while it is false and the
+        /// task is still open.
         /// </summary>
         private bool _isTipsEnable;
         private bool _isTipsVisible;
@@ -354,12 +355,12 @@ namespace SeldaLor.ViewModels
 
         /// <summary>
         /// Returns false while the countdown runs, meaning the advertisement stays open. Once the
-        /// countdown ends it completes the task and returns true; TrySetResult makes repeated calls
-        /// harmless.
+        /// countdown ends, or once the task is complete (nothing was cached to show), it completes
+        /// the task and returns true; TrySetResult makes repeated calls harmless.
         /// </summary>
         public bool Close()
         {
-            if (!_isTipsEnable)
+            if (!_isTipsEnable && !Tcs.Task.IsCompleted)
             {
                 return false;
             }
