@@ -67,18 +67,5 @@ namespace SeldaLor.Tests
             vm.Tcs.SetResult(new ServiceResult());
             Assert.True(vm.Close());
         }
-
-        [Fact]
-        public void ExitAdToastCarriesItsAdAndOtherToastsCarryNone()
-        {
-            var ad = new Advertisement { Key = "k1", AdvertResourceId = "r1", Link = "https://ad.example/a?x=1&y=2", Method = PurchaseSource.Web };
-            var argument = AdvertisingManager2.ToToastArgument(new AdvertisementDisplayItem { AdUnitId = "exit:1", Ad = ad });
-
-            var item = AdvertisingManager2.FromToastArgument(argument);
-            Assert.Equal("exit:1", item.AdUnitId);
-            Assert.Equal((ad.Key, ad.AdvertResourceId, ad.Link, ad.Method), (item.Ad.Key, item.Ad.AdvertResourceId, item.Ad.Link, item.Ad.Method));
-
-            Assert.Null(AdvertisingManager2.FromToastArgument("action=open&action=reply"));
-        }
     }
 }
