@@ -1,4 +1,6 @@
 using System;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using SeldaLor.Services;
 using SeldaLor.Services.Core;
@@ -78,6 +80,9 @@ namespace SeldaLor.Tests
         [Fact]
         public async Task RequestsAreLoggedUnlessTheTransportTurnsItOff()
         {
+            // The log line reads DeviceInfo.Info; its constructor would activate the Windows Runtime.
+            typeof(DeviceInfo).GetField("_info", BindingFlags.NonPublic | BindingFlags.Static)
+                .SetValue(null, RuntimeHelpers.GetUninitializedObject(typeof(DeviceInfo)));
             ExceptionHelper.LogFilePath = System.IO.Path.GetTempFileName();
             await DebugManager.SetEnableLogAsync(true);
             try
