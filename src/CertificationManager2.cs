@@ -371,7 +371,7 @@ namespace SeldaLor
 
                 // Outside curfew, the holiday flag picks the pair of limits. The max check comes
                 // first, so a total past the limit shows only the limit popup and not the warning.
-                if(nowTime.Hour > 22 || nowTime.Hour < 8)
+                if(nowTime.Hour >= 22 || nowTime.Hour < 8)
                 {
                     await OpenAntiAddictionTipsAsync(AntiAddictionTipsType.Curfew);
                 }

@@ -252,7 +252,7 @@ namespace SeldaLor.Utilities
             new CountryCode(){Code="UG",Country=ResourceLoaderHelper.GetString("CountryCode_UG"),TelAreaCode="+256"},
             new CountryCode(){Code="UA",Country=ResourceLoaderHelper.GetString("CountryCode_UA"),TelAreaCode="+380"},
             new CountryCode(){Code="UY",Country=ResourceLoaderHelper.GetString("CountryCode_UY"),TelAreaCode="+598"},
-            new CountryCode(){Code="UZ",Country=ResourceLoaderHelper.GetString("CountryCode_UZ"),TelAreaCode="+233"},
+            new CountryCode(){Code="UZ",Country=ResourceLoaderHelper.GetString("CountryCode_UZ"),TelAreaCode="+998"},
             new CountryCode(){Code="ES",Country=ResourceLoaderHelper.GetString("CountryCode_ES"),TelAreaCode="+34"},
             new CountryCode(){Code="GR",Country=ResourceLoaderHelper.GetString("CountryCode_GR"),TelAreaCode="+30"},
             new CountryCode(){Code="HK",Country=ResourceLoaderHelper.GetString("CountryCode_HK"),TelAreaCode="+852"},

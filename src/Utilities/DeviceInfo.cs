@@ -573,8 +573,8 @@ namespace SeldaLor.Utilities
 				else
 				{
 					var appView = ApplicationView.GetForCurrentView();
-					Info.ViewHeight = appView.VisibleBounds.X + appView.VisibleBounds.Width;
-					Info.ViewWidth = appView.VisibleBounds.Y + appView.VisibleBounds.Height;
+					Info.ViewHeight = appView.VisibleBounds.Y + appView.VisibleBounds.Height;
+					Info.ViewWidth = appView.VisibleBounds.X + appView.VisibleBounds.Width;
 				}
 			});
 		}

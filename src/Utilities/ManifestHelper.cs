@@ -1,9 +1,8 @@
 /*
  * Reads the installed package's AppxManifest.xml as text, parses it with XmlDocument and collects
- * the Name attribute of each child of one fixed node into a list. EnsuareManifestSettings throws
- * when that list lacks internetClient. GetCapabilities turns any failure while reading or walking
- * the XML into an empty list, so a missing file or a different node layout makes
- * EnsuareManifestSettings throw as if the capability were absent.
+ * the Name attribute of each child of its Capabilities element into a list. EnsuareManifestSettings
+ * throws, to the caller that awaits it, when that list lacks internetClient. GetCapabilities turns a
+ * failure while reading the file into an empty list.
  */
 using System;
 using System.Collections.Generic;
@@ -40,15 +39,14 @@ namespace SeldaLor.Utilities
             string conString = await FileIO.ReadTextAsync(sf);
             XmlDocument xm = new XmlDocument();
             xm.LoadXml(conString);
-            // Returns the children of the document's second top-level node; GetCapabilities then
-            // picks from this list by position.
-            return xm.ChildNodes[1].ChildNodes;
+            // Returns the children of the Capabilities element, wherever it stands in the manifest.
+            return xm.GetElementsByTagName("Capabilities")[0].ChildNodes;
         }
 
         /// <summary>
         ///确认清单能力是否开启
         /// </summary>
-        public static async void EnsuareManifestSettings()
+        public static async Task EnsuareManifestSettings()
         {
             List<string> caps = await GetCapabilities();
             // List.Contains compares strings exactly and case-sensitively, so only the spelling
@@ -67,18 +65,18 @@ namespace SeldaLor.Utilities
             try
             {
                 XmlNodeList xnl = await InitAppxmanifestFile();
-                // Walks every child of the node at index 7; one child without a Name attribute
-                // throws, and the catch below discards the names gathered so far.
-                for (int i = 0; i < xnl[7].ChildNodes.Count; i++)
+                // Walks every child of Capabilities; comments, whitespace and children without a
+                // Name attribute are skipped.
+                for (int i = 0; i < xnl.Count; i++)
                 {
-                    caps.Add(xnl[7].ChildNodes[i].Attributes["Name"].Value);
+                    XmlAttribute name = xnl[i].Attributes?["Name"];
+                    if (name != null) caps.Add(name.Value);
                 }
                 return caps;
             }
             catch (System.Exception)
             {
-                // Any error, including a node list shorter than eight entries, yields an empty
-                // list rather than a partial one.
+                // A manifest that can't be read yields an empty list rather than a partial one.
                 return new List<string>();
             }
         }

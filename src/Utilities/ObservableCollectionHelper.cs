@@ -28,8 +28,9 @@ namespace SeldaLor.Utilities
             for (var i = 0; i < groups.Count; i++)
             {
                 // After step i, positions 0 to i match the sorted list; e.g. [c,a,b] moves a to 0,
-                // giving [a,c,b], then b to 1, giving [a,b,c].
-                collection.Move(collection.IndexOf(groups[i]), i);
+                // giving [a,c,b], then b to 1, giving [a,b,c]. The search starts at i, so an equal
+                // item already placed stays.
+                collection.Move(collection.ToList().IndexOf(groups[i], i), i);
             }
         }
     }

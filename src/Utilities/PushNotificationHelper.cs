@@ -46,6 +46,8 @@ namespace SeldaLor.Utilities
             // Pushes of every other type, such as tile, badge or raw pushes, are ignored.
             if (args.NotificationType == PushNotificationType.Toast)
             {
+                // Cancelled so the system does not show the same toast a second time.
+                args.Cancel = true;
                 ToastNotificationManager.CreateToastNotifier().Show(args.ToastNotification);
             }
         }

@@ -65,6 +65,7 @@ namespace SeldaLor.Tests
             var error = await ReplyTransport.Send<InitializationService>("INITCID", "<Error><Code>610</Code></Error>");
             Assert.Equal(610, error.ErrorCode);
             Assert.Equal("[Login] invalid account or password.", error.ErrorMessage);
+            Assert.Equal(5, (await ReplyTransport.Send<InitializationService>("INITCID", "<Error><Code>5</Code></Error>")).ErrorCode);
 
             var failed = await ReplyTransport.Send<InitializationService>("INITMARKET", "<root><Result>failed</Result><ErrCode>601</ErrCode><ErrMsg>bad format</ErrMsg></root>");
             Assert.Equal(601, failed.ErrorCode);

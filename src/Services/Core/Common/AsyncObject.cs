@@ -16,7 +16,7 @@ namespace SeldaLor.Services.Core.Common
 
         internal void OnProcessCompleted(AsyncEventArgs args)
         {
-            // Succeeded exactly when the result's ErrorCode is 0.
+            // Success exactly when the result's ErrorCode is 0.
             ProcessState = args.Result.ReturnValue
                                ? AsyncProcessState.Success
                                : AsyncProcessState.Failed;

@@ -27,15 +27,12 @@ namespace SeldaLor.Services.Core.Transport
         public static Common.ServiceResult MakeErrorResult(int errorCode)
         {
             string message = null;
-            // TryGetValue leaves message null when the code is missing, so an unknown code falls
-            // through to the blank result below.
+            // TryGetValue leaves message null when the code is missing from the table.
             ErrorList.TryGetValue(errorCode, out message);
             var result = new Common.ServiceResult();
-            // The code and message are copied only if both conditions hold. Code 0 is in the table
-            // with an empty message but fails the positive check. An unlisted code such as 5 has
-            // no message. In either case the returned result has ErrorCode and ErrorMessage left
-            // unset.
-            if (errorCode > 0 && message != null)
+            // Any positive code is copied, so an unlisted code such as 5 still fails, with no
+            // message; code 0 leaves the blank success result.
+            if (errorCode > 0)
             {
                 result.ErrorCode = errorCode;
                 result.ErrorMessage = message;
@@ -73,8 +70,8 @@ namespace SeldaLor.Services.Core.Transport
                 var obj = serializer.Deserialize(ms) as Models.ErrorInfo;
                 if (obj != null && int.TryParse(obj.Code, out int code))
                 {
-                    // A parsed code that is not in ErrorList still returns true, with the blank
-                    // result that MakeErrorResult gives for unknown codes.
+                    // A parsed code that is not in ErrorList still returns true, with that code and
+                    // no message.
                     result = MakeErrorResult(code);
                     return true;
                 }
