@@ -116,9 +116,9 @@ namespace SeldaLor.Models
                         break;
                     case PurchaseSource.Store:
                         var store = Ad.MarketStoreUrl;
-                        // The store URL is chosen whenever Link is non-empty. Otherwise
+                        // The store URL is chosen whenever it is non-empty. Otherwise
                         // MarketWebUrl is tried, then Link.
-                        if (!string.IsNullOrEmpty(Ad.Link))
+                        if (!string.IsNullOrEmpty(store))
                         {
                             if (store.ToLower().Contains("http"))
                             {
@@ -155,7 +155,7 @@ namespace SeldaLor.Models
                             await Launcher.LaunchUriAsync(new Uri(web));
                             break;
                         }
-                        // Reached only when Link and MarketWebUrl are both null or empty.
+                        // Reached only when MarketStoreUrl and MarketWebUrl are both null or empty.
                         var link = Ad.Link;
                         if (link.Contains("?"))
                         {

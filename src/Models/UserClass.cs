@@ -393,17 +393,17 @@ namespace SeldaLor.Models
 		/// <summary>
 		/// MEMU：是否绑定手机
 		/// </summary>
-		public bool IsBindPhone => BindPhoneStr == bool.TrueString;
+		public bool IsBindPhone => string.Equals(BindPhoneStr, bool.TrueString, StringComparison.OrdinalIgnoreCase);
 
 		/// <summary>
 		/// MEMU：是否绑定邮箱
 		/// </summary>
-		public bool IsBindEmail => BindEmailStr == bool.TrueString;
+		public bool IsBindEmail => string.Equals(BindEmailStr, bool.TrueString, StringComparison.OrdinalIgnoreCase);
 
 		/// <summary>
 		/// MEMU：是否设置密码保护
 		/// </summary>
-		public bool IsPasswordProtected => PasswordProtectedStr == bool.TrueString;
+		public bool IsPasswordProtected => string.Equals(PasswordProtectedStr, bool.TrueString, StringComparison.OrdinalIgnoreCase);
 	}
 
 	/// <summary>

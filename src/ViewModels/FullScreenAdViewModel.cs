@@ -275,6 +275,7 @@ namespace SeldaLor.ViewModels
 
             var item = new Advertisement
             {
+                Id = (string) composite["Id"],
                 Key = (string) composite["Key"],
                 Link = (string) composite["Link"],
                 Method = (PurchaseSource) Enum.Parse(typeof(PurchaseSource), (string) composite["Method"]),

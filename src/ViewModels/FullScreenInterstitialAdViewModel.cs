@@ -307,6 +307,9 @@ namespace SeldaLor.ViewModels
 			{
 				return false;
 			}
+			// A close from the view also ends the refresh and close countdowns.
+			_closeTimer?.Stop();
+			StopRefreshTimer();
 			Tcs.TrySetResult(new Services.Core.Common.ServiceResult());
 			return true;
 		}

@@ -4,9 +4,9 @@
  * message is read either as a JSON envelope, whose payload is parsed a second time into a typed
  * command, or as a bare legacy string. Results go back to the page by calling named global script
  * functions through InvokeScriptAsync, some through DispatcherHelper.SafeInvoke and some directly.
- * Asset changes are subscribed to at construction, while bubble and ad-click handlers are removed
- * and then re-added each time they are needed. Script-call exceptions are swallowed, so a page
- * without a given callback function simply gets no report.
+ * Asset changes are subscribed to while the view is loaded, while bubble and ad-click handlers
+ * are removed and then re-added each time they are needed. Script-call exceptions are swallowed,
+ * so a page without a given callback function simply gets no report.
  */
 using SeldaLor.Models;
 using SeldaLor.Services.Core.Common;
@@ -35,9 +35,18 @@ namespace SeldaLor.ViewModels
         public H5LoaderViewModel(WebView webView)
         {
             _webView = webView;
+        }
+
+        public override void OnLoaded()
+        {
             // Every AssetsChanged raise leads to PaymentCallback, which pushes the full current
             // asset list to the page.
             PaymentManager2.AssetsChanged += PaymentManager_AssetsChanged;
+        }
+
+        public override void OnUnloaded()
+        {
+            PaymentManager2.AssetsChanged -= PaymentManager_AssetsChanged;
         }
 
         private void PaymentManager_AssetsChanged(object sender, AssetsChangedEventArgs e)

@@ -192,6 +192,7 @@ namespace SeldaLor.ViewModels
             if (adItem.ResourceType == MediaType.Video)
             {
                 _isRefreshEnable = false;
+                StopTimer();
                 VideoMode = true;
                 var file = await FileCache.Instance.GetFromCacheAsync(new Uri(link), CachePath);
                 adObject.MediaSource = Windows.Media.Core.MediaSource.CreateFromStorageFile(file);

@@ -84,7 +84,9 @@ namespace SeldaLor.ViewModels
                 {
                     DispatcherHelper.SafeInvoke(() =>
                     {
-                        ProgressValue += 30;
+                        // Checked again on the UI thread, so steps that queued up behind a busy
+                        // thread stop at 90.
+                        if (ProgressValue < 90) ProgressValue += 30;
                     });
                     Task.Delay(20).Wait();
                 }
@@ -102,7 +104,9 @@ namespace SeldaLor.ViewModels
                 {
                     DispatcherHelper.SafeInvoke(() =>
                     {
-                        ProgressValue += 10;
+                        // Checked again on the UI thread, so steps that queued up behind a busy
+                        // thread stop at 100.
+                        if (ProgressValue < 100) ProgressValue += 10;
                     });
                     Task.Delay(20).Wait();
                 }

@@ -82,7 +82,9 @@ namespace SeldaLor.ViewModels
                 {
                     DispatcherHelper.SafeInvoke(() =>
                     {
-                        ProgressValue += 30;
+                        // Checked again on the UI thread, so steps that queued up behind a busy
+                        // thread stop at 90.
+                        if (ProgressValue < 90) ProgressValue += 30;
                     });
                     Task.Delay(20).Wait();
                 }
@@ -99,7 +101,9 @@ namespace SeldaLor.ViewModels
                 {
                     DispatcherHelper.SafeInvoke(() =>
                     {
-                        ProgressValue += 10;
+                        // Checked again on the UI thread, so steps that queued up behind a busy
+                        // thread stop at 100.
+                        if (ProgressValue < 100) ProgressValue += 10;
                     });
                     Task.Delay(20).Wait();
                 }

@@ -11,7 +11,7 @@ namespace SeldaLor.Tests
     {
         // The page's message is read the way H5LoaderViewModel.OnScriptNotify reads it: the
         // envelope first, then its payload as the command for that type. The instance is made
-        // without its constructor, which would subscribe it to PaymentManager2.AssetsChanged.
+        // without its constructor, which needs a WebView.
         private static bool Parse<T>(string json, out T command)
         {
             var method = typeof(H5LoaderViewModel).GetMethod("ParseCommand", BindingFlags.NonPublic | BindingFlags.Instance).MakeGenericMethod(typeof(T));

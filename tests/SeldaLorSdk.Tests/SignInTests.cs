@@ -1,4 +1,7 @@
+using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Json;
+using System.Text;
 using System.Threading.Tasks;
 using SeldaLor.Models;
 using SeldaLor.Services.LogicService;
@@ -25,6 +28,16 @@ namespace SeldaLor.Tests
 
             await ReplyTransport.Send<AuthenticationService>("USERPROFILE", "<User><Id>u2</Id></User>");
             Assert.Equal(UserType.Change, AuthenticationManager.UserInfo.Type);
+        }
+
+        [Fact]
+        public void ThirdPartyLoginFlagsAreReadInAnyCase()
+        {
+            var json = "{\"result\":\"success\",\"bind_phone\":\"true\",\"bind_email\":\"TRUE\",\"password_protected\":\"false\"}";
+            var reply = (ThirdLoginResult)new DataContractJsonSerializer(typeof(ThirdLoginResult)).ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(json)));
+            Assert.True(reply.IsBindPhone);
+            Assert.True(reply.IsBindEmail);
+            Assert.False(reply.IsPasswordProtected);
         }
 
         [Fact]

@@ -105,6 +105,7 @@ namespace SeldaLor.Controls.Advertising
             }
 
             _popup.IsOpen = false;
+            Window.Current.SizeChanged -= Current_SizeChanged;
         }
 
         private void Current_SizeChanged(object sender, Windows.UI.Core.WindowSizeChangedEventArgs e)

@@ -2,8 +2,8 @@
  * Keeps a draggable button inside a popup sized to the whole window, and turns a tap (but not a
  * drag) into a request to BubbleManager2 to open the support overlay. Every window size change
  * resizes the popup and canvas. Manipulation deltas move the button within the canvas. Setting
- * IsOpen to true positions the button and opens the popup, and setting it to false detaches the
- * size handler.
+ * IsOpen to true positions the button, attaches the size handler and opens the popup, and setting
+ * it to false detaches the size handler and closes the popup.
  */
 using SeldaLor.Controls.Bubble;
 using SeldaLor.Controls;
@@ -46,7 +46,7 @@ namespace SeldaLor.Controls.Bubble
         private void OnBubbleManipulationDelta(object sender, ManipulationDeltaRoutedEventArgs e)
         {
             if (!(e.Container is Button bubble)) return;
-            if (e.Delta.Translation.X > 1 || e.Delta.Translation.Y > 1)
+            if (System.Math.Abs(e.Delta.Translation.X) > 1 || System.Math.Abs(e.Delta.Translation.Y) > 1)
             {
                 _drag = true;
             }
@@ -84,11 +84,14 @@ namespace SeldaLor.Controls.Bubble
         /// </summary>
         private void Show()
         {
-            // This moves the button down by half the window height less 100. In a 600-high window,
-            // Top goes from 0 to 200.
-            var y = Canvas.GetTop(BubbleButton) + Window.Current.Bounds.Height / 2d - 100d;
+            // This puts the button at half the window height less 100, on every open. In a
+            // 600-high window, Top is 200.
+            var y = Window.Current.Bounds.Height / 2d - 100d;
 
             Canvas.SetTop(BubbleButton, y);
+            // Detached first, so that opening an open bubble does not attach the handler twice.
+            Window.Current.SizeChanged -= Current_SizeChanged;
+            Window.Current.SizeChanged += Current_SizeChanged;
 
             Popup.IsOpen = true;
         }
@@ -106,6 +109,7 @@ namespace SeldaLor.Controls.Bubble
                 else
                 {
                     Window.Current.SizeChanged -= Current_SizeChanged;
+                    Popup.IsOpen = false;
                 }
             }
         }

@@ -48,6 +48,9 @@ namespace SeldaLor.Controls.Bubble
             }
 
             Popup.IsOpen = true;
+            // Detached first, so that opening an open overlay does not attach the handler twice.
+            Window.Current.SizeChanged -= Current_SizeChanged;
+            Window.Current.SizeChanged += Current_SizeChanged;
 
             if (VisualTreeHelper.GetRoot() is Panel root && !root.Children.Contains(this))
             {
@@ -62,6 +65,7 @@ namespace SeldaLor.Controls.Bubble
 
         private void Close()
         {
+            _isOpen = false;
             Popup.IsOpen = false;
             // Loading about:blank unloads the support page so it does not keep running behind the
             // hidden popup.

@@ -21,6 +21,8 @@ namespace SeldaLor.Controls.Game
             // H5WebView is assigned inside InitializeComponent, so the view model has to be built
             // after that call.
             Vm = new H5LoaderViewModel(H5WebView);
+            Loaded += (sender, args) => Vm?.OnLoaded();
+            Unloaded += (sender, args) => Vm?.OnUnloaded();
         }
 
         public H5LoaderViewModel Vm { get; set; }

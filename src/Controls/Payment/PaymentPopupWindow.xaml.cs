@@ -1,6 +1,6 @@
 /*
  * Shows the payment-channel selection full-window in a popup with its own frame, and keeps the
- * popup sized to the app window. Setting IsOpen to true navigates the frame to PaymentChannelPage
+ * popup sized to the app window while it is open. Setting IsOpen to true navigates the frame to PaymentChannelPage
  * with the pay object, the completion source and a callback that sets IsOpen back to false.
  * Setting IsOpen to false empties the frame and hides the popup. PayObject and Tcs are read only
  * at the moment the popup opens, so changes made afterwards never reach the page that is already
@@ -25,7 +25,6 @@ namespace SeldaLor.Controls.Payment
 			this.InitializeComponent();
 			this.Popup.Width = this.LayoutRoot.Width = Window.Current.Bounds.Width;
 			this.Popup.Height = this.LayoutRoot.Height = Window.Current.Bounds.Height;
-			Window.Current.SizeChanged += Current_SizeChanged;
 		}
 
 		private void Current_SizeChanged(object sender, WindowSizeChangedEventArgs e)
@@ -65,12 +64,12 @@ namespace SeldaLor.Controls.Payment
 					CurrentFrame = this.Frame
 				};
 
+				Window.Current.SizeChanged += this.Current_SizeChanged;
 				this.Frame.Navigate(typeof(PaymentChannelPage), param);
 			}
 			else
 			{
-				// The size handler is subscribed only in the constructor, so after one close,
-				// reopening this instance no longer follows window resizes.
+				// The size handler is attached again when the popup reopens.
 				Window.Current.SizeChanged -= this.Current_SizeChanged;
 				this.Frame.Content = null;
 			}
