@@ -1,7 +1,8 @@
 /*
  * Shows the payment-channel selection full-window in a popup with its own frame, and keeps the
- * popup sized to the app window while it is open. Setting IsOpen to true navigates the frame to PaymentChannelPage
- * with the pay object, the completion source and a callback that sets IsOpen back to false.
+ * popup sized to the app window while it is open. Setting IsOpen to true navigates the frame to
+ * PaymentChannelPage with the pay object, the completion source and a callback that sets IsOpen
+ * back to false.
  * Setting IsOpen to false empties the frame and hides the popup. PayObject and Tcs are read only
  * at the moment the popup opens, so changes made afterwards never reach the page that is already
  * open.
