@@ -76,7 +76,7 @@ namespace SeldaLor
             {
                 // One error result, code 16777215, covers both the already-reviewed case and the
                 // case where the user did not rate.
-                var r = ErrorHandler.MakeErrorResult(16777215);
+                var r = ErrorHandler.MakeErrorResult((int)MErrorCode.OtherProblem);
                 // Any failure of this check, including incomplete setup, leaves ReturnValue false
                 // and so still leads to the store prompt.
                 var reviewed = await IsRatingReviewedAsync();
@@ -124,7 +124,7 @@ namespace SeldaLor
             {
                 if (!SetupCompletedSuccessfully)
                 {
-                    return ErrorHandler.MakeErrorResult(100);
+                    return ErrorHandler.MakeErrorResult(ErrorCode.SetupMethodRequired);
                 }
                 MAuthentication authentication = new MAuthentication();
                 var response = await authentication.IsRatingReviewAsync(AppKey, AuthenticationManager2.UserInfo.Id).ConfigureAwait(false);
@@ -134,7 +134,7 @@ namespace SeldaLor
                 {
                     return response;
                 }
-                return ErrorHandler.MakeErrorResult(16777215);
+                return ErrorHandler.MakeErrorResult((int)MErrorCode.OtherProblem);
             }).AsAsyncOperation<ServiceResult>();
         }
 

@@ -92,7 +92,7 @@ namespace SeldaLor
             return Task.Run(async () =>
             {
                 if(false == AppManager.SetupCompletedSuccessfully)
-                    return ErrorHandler.MakeErrorResult(100);
+                    return ErrorHandler.MakeErrorResult(ErrorCode.SetupMethodRequired);
                 if(null == AppManager.AppInfo.Config || null == AppManager.AppInfo.Config.AntiAddiction || false == AppManager.AppInfo.Config.AntiAddiction.Open)
                     return ErrorHandler.MakeErrorResult(990);
                 if(DeviceInfo.Info.Region != "CN")
@@ -129,7 +129,7 @@ namespace SeldaLor
             return Task.Run(async () =>
             {
                 if(false == AppManager.SetupCompletedSuccessfully)
-                    return ErrorHandler.MakeErrorResult(100);
+                    return ErrorHandler.MakeErrorResult(ErrorCode.SetupMethodRequired);
                 if(null == AppManager.AppInfo.Config || null == AppManager.AppInfo.Config.AntiAddiction || false == AppManager.AppInfo.Config.AntiAddiction.Open)
                     return ErrorHandler.MakeErrorResult(990);
                 if(DeviceInfo.Info.Region != "CN")
@@ -164,7 +164,7 @@ namespace SeldaLor
             var tcs = new TaskCompletionSource<ServiceResult>();
             if(false == AppManager.SetupCompletedSuccessfully)
             {
-                tcs.SetResult(ErrorHandler.MakeErrorResult(100));
+                tcs.SetResult(ErrorHandler.MakeErrorResult(ErrorCode.SetupMethodRequired));
                 return tcs.Task.AsAsyncOperation();
             }
             if(null == AppManager.AppInfo.Config || null == AppManager.AppInfo.Config.AntiAddiction || false == AppManager.AppInfo.Config.AntiAddiction.Open)
