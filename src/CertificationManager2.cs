@@ -66,7 +66,7 @@ namespace SeldaLor
         private static readonly TimeSpan Period = TimeSpan.FromMinutes(5.0);
         /// <summary>
         /// Guards StartAntiAddictionProcess against starting a second timer; it is cleared on an
-        /// early exit there and by StopAntiAdditionProcess.
+        /// early exit there and by StopAntiAddictionProcess.
         /// </summary>
         private static bool _isProcessing = false;
         /// <summary>
@@ -232,7 +232,7 @@ namespace SeldaLor
                 return;
             if(AuthenticationManager2.UserInfo.Age >= 18)
             {
-                StopAntiAdditionProcess();
+                StopAntiAddictionProcess();
                 return;
             }
             if(_isProcessing == true)
@@ -405,7 +405,7 @@ namespace SeldaLor
         /// <summary>
         /// Clearing the guard lets a later StartAntiAddictionProcess call start a new timer.
         /// </summary>
-        private static void StopAntiAdditionProcess()
+        private static void StopAntiAddictionProcess()
         {
             _isProcessing = false;
             StopUsageTimer();
