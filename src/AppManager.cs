@@ -159,7 +159,6 @@ namespace SeldaLor
                     if (!string.IsNullOrEmpty(cid))
                     {
                         response = await miracleServer.InitializeCidAsync(cid).ConfigureAwait(false);
-                        bool initCidStatus = response.ReturnValue;
                     }
                 }
             }

@@ -54,7 +54,7 @@ namespace SeldaLor
             {
                 await TrackEventManager.TrackEventAsync("open_auth_ui");
 
-                var content = new SignInPopupWindow() { Tcs = tcs, IsOpen = true };
+                new SignInPopupWindow() { Tcs = tcs, IsOpen = true };
             });
             return tcs.Task.AsAsyncOperation();
         }

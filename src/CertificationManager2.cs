@@ -217,8 +217,7 @@ namespace SeldaLor
             return Task.Run(async () =>
             {
                 var api = new MCertification();
-                var result = await api.GetSystemTimeAsync().ConfigureAwait(false);
-                return result;
+                return await api.GetSystemTimeAsync().ConfigureAwait(false);
             }).AsAsyncOperation();
         }
         /// <summary>
@@ -530,8 +529,7 @@ namespace SeldaLor
                         IsOpen = true
                     };
                 });
-                var result = await tcs.Task;
-                return result;
+                return await tcs.Task;
             }).AsAsyncOperation();
         }
         #endregion

@@ -43,10 +43,9 @@ namespace SeldaLor.Bubble
                 EventHandler<CloseWindowEventArgs> editorHandler = CloseAction;
                 if (editorHandler != null)
                 {
-                    BubbleExchanger exchanger = this;
                     var args = new CloseWindowEventArgs();
                     args.Source = _sender;
-                    editorHandler(exchanger, args);
+                    editorHandler(this, args);
                 }
             }
             else if (method == "checkAdInstall")
