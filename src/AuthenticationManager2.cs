@@ -338,22 +338,22 @@ namespace SeldaLor
                     // This also overwrites any user id set just before, so the stored id is always
                     // UserInfo.Id at save time.
                     CacheUserData.User = UserInfo.Id;
-                    var lcAccount = CacheUserData.ComboUsers.ToList();
+                    var cachedAccounts = CacheUserData.ComboUsers.ToList();
                     // Null entries are skipped, and the match is an exact, case-sensitive string
                     // comparison on Account.
-                    var oldAccount = lcAccount.FirstOrDefault(t => t is not null && t.Account == account);
+                    var oldAccount = cachedAccounts.FirstOrDefault(t => t is not null && t.Account == account);
                     if (oldAccount is not null)
                     {
-                        lcAccount.Remove(oldAccount);
+                        cachedAccounts.Remove(oldAccount);
                     }
                     // The newest account goes to index 0, which makes the last element the oldest
                     // one.
-                    lcAccount.Insert(0, new UserHistoryItem { Account = account, Password = password });
+                    cachedAccounts.Insert(0, new UserHistoryItem { Account = account, Password = password });
                     // Example: with 10 cached accounts and a new one, the insert makes 11 and
                     // Take(10) drops the oldest. When the account was already present at index 4,
                     // it is removed and reinserted at 0, so the count stays 10 and nothing is
                     // dropped.
-                    CacheUserData.ComboUsers = lcAccount.Take(MaxCacheUserCount).ToArray();
+                    CacheUserData.ComboUsers = cachedAccounts.Take(MaxCacheUserCount).ToArray();
 
                     var serializer = new System.Xml.Serialization.XmlSerializer(typeof(UserCache));
                     using var writer = new Utf8StringWriter();
@@ -393,15 +393,15 @@ namespace SeldaLor
                         await file.DeleteAsync();
                     }
 
-                    var lcAccount = CacheUserData.ComboUsers.ToList();
-                    var oldAccount = lcAccount.FirstOrDefault(t => t is not null && t.Account == account);
+                    var cachedAccounts = CacheUserData.ComboUsers.ToList();
+                    var oldAccount = cachedAccounts.FirstOrDefault(t => t is not null && t.Account == account);
                     if (oldAccount is not null)
                     {
-                        lcAccount.Remove(oldAccount);
+                        cachedAccounts.Remove(oldAccount);
                     }
                     // Removal can only shrink the list, so Take here just keeps the same upper
                     // bound as a save.
-                    CacheUserData.ComboUsers = lcAccount.Take(MaxCacheUserCount).ToArray();
+                    CacheUserData.ComboUsers = cachedAccounts.Take(MaxCacheUserCount).ToArray();
 
                     var serializer = new System.Xml.Serialization.XmlSerializer(typeof(UserCache));
                     using var writer = new Utf8StringWriter();

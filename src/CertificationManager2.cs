@@ -441,10 +441,10 @@ namespace SeldaLor
                             DataContractJsonSerializer jsonSerialize = new DataContractJsonSerializer(typeof(IList<Models.UsageInfo>));
                             using(var stream = new MemoryStream(Encoding.UTF8.GetBytes(clearText)))
                             {
-                                if(jsonSerialize.ReadObject(stream) is IList<Models.UsageInfo> obj)
+                                if(jsonSerialize.ReadObject(stream) is IList<Models.UsageInfo> usages)
                                 {
                                     UserUsages.Clear();
-                                    UserUsages.AddRange(obj);
+                                    UserUsages.AddRange(usages);
                                 }
                             }
                         }

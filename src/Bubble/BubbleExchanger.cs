@@ -40,23 +40,23 @@ namespace SeldaLor.Bubble
         {
             if (method == "closeWindow")
             {
-                EventHandler<CloseWindowEventArgs> editorHandler = CloseAction;
-                if (editorHandler != null)
+                EventHandler<CloseWindowEventArgs> handler = CloseAction;
+                if (handler != null)
                 {
                     var args = new CloseWindowEventArgs();
                     args.Source = _sender;
-                    editorHandler(this, args);
+                    handler(this, args);
                 }
             }
             else if (method == "checkAdInstall")
             {
-                IntegralWallHelper integralWallInstaller = new IntegralWallHelper(param, IntegralWallHelper.IntegralWallOpType.CheckInstall);
-                return integralWallInstaller.CheckInstall();
+                IntegralWallHelper integralWallHelper = new IntegralWallHelper(param, IntegralWallHelper.IntegralWallOpType.CheckInstall);
+                return integralWallHelper.CheckInstall();
             }
             else if (method == "pwChange")
             {
-                IntegralWallHelper integralWallInstaller = new IntegralWallHelper(param, IntegralWallHelper.IntegralWallOpType.Reward);
-                integralWallInstaller.CheckReward();
+                IntegralWallHelper integralWallHelper = new IntegralWallHelper(param, IntegralWallHelper.IntegralWallOpType.Reward);
+                integralWallHelper.CheckReward();
             }
 
             return method + param;
