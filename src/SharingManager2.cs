@@ -24,8 +24,8 @@ namespace SeldaLor
     internal sealed class SharingManager2 : ISharingManagerClass
     {
         /// <summary>
-        /// Holds the most recently opened popup so that a later request can close it; the shown
-        /// code reads and writes it only inside the dispatcher callback.
+        /// Holds the most recently opened popup so that a later request can close it; it is read
+        /// and written only inside the dispatcher callback.
         /// </summary>
         static SharingPopupWindow _popup;
 

@@ -1,5 +1,5 @@
 /*
- * Declares an empty asset list type mapped to the XML root Assets.
+ * The asset list mapped to the XML root Assets, one Asset element for each asset.
  */
 using System.Xml.Serialization;
 

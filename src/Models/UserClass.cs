@@ -1,6 +1,6 @@
 /*
- * Data classes for the game services layer, serialized through DataContract or XmlSerializer, with
- * most members declared in other partial parts. The shown logic derives values from raw fields.
+ * Data classes for the game services layer, serialized through DataContract or XmlSerializer, some
+ * of them partial beside their .build.cs declarations. Their logic derives values from raw fields.
  * Result strings equal to "success" become booleans, and a share channel's icon link is built from
  * its provider id. String setters keep a matching bool in step. UsageInfo names its serialized
  * keys explicitly, and the list item classes pair a display name with a value.
@@ -348,9 +348,8 @@ namespace SeldaLor.Models
 			get => _usedStr;
 			set
 			{
-				// The string is stored before the flag is set, and this setter is the only path
-				// shown that updates IsUsed, so writing _usedStr directly would leave the flag
-				// stale.
+				// The string is stored before the flag is set; writing _usedStr directly would
+				// leave the flag stale.
 				_usedStr = value;
 				// Any value other than "false" in any letter case counts as used. For example,
 				// "FALSE" gives false, while "true", "0" and "" give true. Null also gives true,
