@@ -98,7 +98,7 @@ namespace SeldaLor
                 // clear when AssetsList is null.
                 if (result.ReturnValue)
                 {
-                    ((ICollection<AssetsInfo>)PaymentManager2.AssetsList)?.Clear();
+                    PaymentManager2.AssetsList?.Clear();
                 }
 
                 return result;
