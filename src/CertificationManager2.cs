@@ -488,9 +488,9 @@ namespace SeldaLor
                     var buffToBeProtected = CryptographicBuffer.ConvertStringToBinary(content, BinaryStringEncoding.Utf8);
 
                     // Encrypt the message.
-                    IBuffer protect = await new DataProtectionProvider("LOCAL=user").ProtectAsync(buffToBeProtected);
-                    var file2 = await localFolder.CreateFileAsync(UsageFile, CreationCollisionOption.ReplaceExisting);
-                    await FileIO.WriteBufferAsync(file2, protect);
+                    IBuffer protectedBuffer = await new DataProtectionProvider("LOCAL=user").ProtectAsync(buffToBeProtected);
+                    var newFile = await localFolder.CreateFileAsync(UsageFile, CreationCollisionOption.ReplaceExisting);
+                    await FileIO.WriteBufferAsync(newFile, protectedBuffer);
                 }
                 catch(Exception)
                 {
