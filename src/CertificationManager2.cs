@@ -66,7 +66,7 @@ namespace SeldaLor
         private static readonly TimeSpan Period = TimeSpan.FromMinutes(5.0);
         /// <summary>
         /// Guards StartAntiAddictionProcess against starting a second timer; it is cleared on an
-        /// early exit there and by StopAntiAdditionProcess.
+        /// early exit there and by StopAntiAddictionProcess.
         /// </summary>
         private static bool _isProcessing = false;
         /// <summary>
@@ -92,7 +92,7 @@ namespace SeldaLor
             return Task.Run(async () =>
             {
                 if(false == AppManager.SetupCompletedSuccessfully)
-                    return ErrorHandler.MakeErrorResult(100);
+                    return ErrorHandler.MakeErrorResult(ErrorCode.SetupMethodRequired);
                 if(null == AppManager.AppInfo.Config || null == AppManager.AppInfo.Config.AntiAddiction || false == AppManager.AppInfo.Config.AntiAddiction.Open)
                     return ErrorHandler.MakeErrorResult(990);
                 if(DeviceInfo.Info.Region != "CN")
@@ -129,7 +129,7 @@ namespace SeldaLor
             return Task.Run(async () =>
             {
                 if(false == AppManager.SetupCompletedSuccessfully)
-                    return ErrorHandler.MakeErrorResult(100);
+                    return ErrorHandler.MakeErrorResult(ErrorCode.SetupMethodRequired);
                 if(null == AppManager.AppInfo.Config || null == AppManager.AppInfo.Config.AntiAddiction || false == AppManager.AppInfo.Config.AntiAddiction.Open)
                     return ErrorHandler.MakeErrorResult(990);
                 if(DeviceInfo.Info.Region != "CN")
@@ -164,7 +164,7 @@ namespace SeldaLor
             var tcs = new TaskCompletionSource<ServiceResult>();
             if(false == AppManager.SetupCompletedSuccessfully)
             {
-                tcs.SetResult(ErrorHandler.MakeErrorResult(100));
+                tcs.SetResult(ErrorHandler.MakeErrorResult(ErrorCode.SetupMethodRequired));
                 return tcs.Task.AsAsyncOperation();
             }
             if(null == AppManager.AppInfo.Config || null == AppManager.AppInfo.Config.AntiAddiction || false == AppManager.AppInfo.Config.AntiAddiction.Open)
@@ -217,8 +217,7 @@ namespace SeldaLor
             return Task.Run(async () =>
             {
                 var api = new MCertification();
-                var result = await api.GetSystemTimeAsync().ConfigureAwait(false);
-                return result;
+                return await api.GetSystemTimeAsync().ConfigureAwait(false);
             }).AsAsyncOperation();
         }
         /// <summary>
@@ -232,7 +231,7 @@ namespace SeldaLor
                 return;
             if(AuthenticationManager2.UserInfo.Age >= 18)
             {
-                StopAntiAdditionProcess();
+                StopAntiAddictionProcess();
                 return;
             }
             if(_isProcessing == true)
@@ -405,7 +404,7 @@ namespace SeldaLor
         /// <summary>
         /// Clearing the guard lets a later StartAntiAddictionProcess call start a new timer.
         /// </summary>
-        private static void StopAntiAdditionProcess()
+        private static void StopAntiAddictionProcess()
         {
             _isProcessing = false;
             StopUsageTimer();
@@ -442,10 +441,10 @@ namespace SeldaLor
                             DataContractJsonSerializer jsonSerialize = new DataContractJsonSerializer(typeof(IList<Models.UsageInfo>));
                             using(var stream = new MemoryStream(Encoding.UTF8.GetBytes(clearText)))
                             {
-                                if(jsonSerialize.ReadObject(stream) is IList<Models.UsageInfo> obj)
+                                if(jsonSerialize.ReadObject(stream) is IList<Models.UsageInfo> usages)
                                 {
                                     UserUsages.Clear();
-                                    UserUsages.AddRange(obj);
+                                    UserUsages.AddRange(usages);
                                 }
                             }
                         }
@@ -489,9 +488,9 @@ namespace SeldaLor
                     var buffToBeProtected = CryptographicBuffer.ConvertStringToBinary(content, BinaryStringEncoding.Utf8);
 
                     // Encrypt the message.
-                    IBuffer protect = await new DataProtectionProvider("LOCAL=user").ProtectAsync(buffToBeProtected);
-                    var file2 = await localFolder.CreateFileAsync(UsageFile, CreationCollisionOption.ReplaceExisting);
-                    await FileIO.WriteBufferAsync(file2, protect);
+                    IBuffer protectedBuffer = await new DataProtectionProvider("LOCAL=user").ProtectAsync(buffToBeProtected);
+                    var newFile = await localFolder.CreateFileAsync(UsageFile, CreationCollisionOption.ReplaceExisting);
+                    await FileIO.WriteBufferAsync(newFile, protectedBuffer);
                 }
                 catch(Exception)
                 {
@@ -530,8 +529,7 @@ namespace SeldaLor
                         IsOpen = true
                     };
                 });
-                var result = await tcs.Task;
-                return result;
+                return await tcs.Task;
             }).AsAsyncOperation();
         }
         #endregion
