@@ -30,7 +30,7 @@ namespace SeldaLor.ViewModels
         /// Seconds left before skipping is allowed. StopTimer resets it to TimerInterval, so a
         /// later StartTimer counts down from 5 again.
         /// </summary>
-        private int _countDown = 5;
+        private int _countDown = TimerInterval;
         private const int TimerInterval = 5;
         /// <summary>
         /// The first label matches the starting count, for example "5s", and stays until the first

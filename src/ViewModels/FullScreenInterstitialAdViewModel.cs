@@ -30,7 +30,7 @@ namespace SeldaLor.ViewModels
 		/// <summary>
 		/// Not reset by StopCloseTimer, unlike the skip countdown, which StopSkipTimer resets.
 		/// </summary>
-		private int _closeCountDown = 40;
+		private int _closeCountDown = CloseTimeInterval;
 		private const int CloseTimeInterval = 40;
 		private DispatcherTimer _closeTimer;
 		/// <summary>
@@ -43,7 +43,7 @@ namespace SeldaLor.ViewModels
 		/// refresh timer from ever starting.
 		/// </summary>
 		private bool _isRefreshEnable = true;
-		private int _skipCountDown = 10;
+		private int _skipCountDown = SkipTimerInterval;
 		private const int SkipTimerInterval = 10;
 		private DispatcherTimer _skipTimer;
 		private bool _isTipsEnable;

@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
 
-using ErrorHandler = SeldaLor.Services.Core.Transport.ErrorHandler;
+using SeldaLor.Services.Core.Transport;
 
 namespace SeldaLor.ViewModels
 {
@@ -34,13 +34,13 @@ namespace SeldaLor.ViewModels
 
 			if (!AppManager.SetupCompletedSuccessfully)
 			{
-				Close(ErrorHandler.MakeErrorResult(100));
+				Close(ErrorHandler.MakeErrorResult(ErrorMessage.E_SETUP_UTC_NOT_SYNCHRONIZED));
 				return;
 			}
 
 			if (string.IsNullOrEmpty(adSenseUri) || string.IsNullOrEmpty(adClient) || string.IsNullOrEmpty(adSlot))
 			{
-				Close(ErrorHandler.MakeErrorResult(8192));
+				Close(ErrorHandler.MakeErrorResult(ErrorMessage.E_ADUNIT));
 				return;
 			}
 
