@@ -55,8 +55,8 @@ namespace SeldaLor.Controls.Advertising
             Window.Current.SizeChanged += Current_SizeChanged;
 
             // A false ReturnValue leaves the popup open and the resize handler attached.
-            var clickedAd = await tcs.Task;
-            if (clickedAd.ReturnValue)
+            var result = await tcs.Task;
+            if (result.ReturnValue)
             {
                 Close();
             }

@@ -62,10 +62,10 @@ namespace SeldaLor.Controls.Advertising
 
             Window.Current.SizeChanged += Current_SizeChanged;
 
-            var r = await tcs.Task;
+            var result = await tcs.Task;
 
             // A false result leaves the popup open and still resizing.
-            if (r.ReturnValue)
+            if (result.ReturnValue)
             {
                 Close();
             }
