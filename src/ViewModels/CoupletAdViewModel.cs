@@ -85,11 +85,11 @@ namespace SeldaLor.ViewModels
             // already set when the first fetch checks them.
             base.Init(adUnit, adType, tcs, options);
 
-            var tags = new List<string>();
+            var removed = new List<string>();
 
             // Clears the image cache under CachePath with the cache's own duration before any new
             // image is loaded.
-            await ImageCache.Instance.ClearAsync(ImageCache.Instance.CacheDuration, CachePath, tags);
+            await ImageCache.Instance.ClearAsync(ImageCache.Instance.CacheDuration, CachePath, removed);
 
             await GetNextAd();
 

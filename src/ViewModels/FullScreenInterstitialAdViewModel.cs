@@ -109,26 +109,26 @@ namespace SeldaLor.ViewModels
 				}
 				else
 				{
-					if (!(response.Tag is Models.AdUnit tag))
+					if (!(response.Tag is Models.AdUnit adUnit))
 					{
 						StopCloseTimer();
 					}
 					else
 					{
-						if (tag.Type != Models.AdSlotType.FullScreenInterstitial)
+						if (adUnit.Type != Models.AdSlotType.FullScreenInterstitial)
 						{
 							StopCloseTimer();
 						}
 						else
 						{
 							// Zero or negative refresh times keep the previous interval.
-							if (tag.RefreshTime > 0)
+							if (adUnit.RefreshTime > 0)
 							{
-								_refreshInterval = tag.RefreshTime;
+								_refreshInterval = adUnit.RefreshTime;
 							}
 
 							// Only the first advertisement of the unit is shown.
-							var advertisement = tag.Advertisement?.FirstOrDefault();
+							var advertisement = adUnit.Advertisement?.FirstOrDefault();
 							if (advertisement == null)
 							{
 								StopCloseTimer();

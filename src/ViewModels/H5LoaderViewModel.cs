@@ -78,8 +78,8 @@ namespace SeldaLor.ViewModels
 
             // Valid JSON that lacks a command type also falls back to the legacy handling, so a
             // raw PayCommand object still reaches OpenPayment.
-            var command_type = command.CommandType;
-            if (string.IsNullOrEmpty(command_type))
+            var commandType = command.CommandType;
+            if (string.IsNullOrEmpty(commandType))
             {
                 LegacyScriptNotify(json);
                 return;
@@ -87,26 +87,26 @@ namespace SeldaLor.ViewModels
 
             // An unknown command type is ignored. So is a known type whose payload fails to parse;
             // the page gets no error report in either case.
-            switch (command_type)
+            switch (commandType)
             {
                 case "openAd":
-                    if (ParseCommand<AdCommand>(command.Payload, out var open_ad_command))
+                    if (ParseCommand<AdCommand>(command.Payload, out var adCommand))
                     {
-                        OpenAdvertising(open_ad_command);
+                        OpenAdvertising(adCommand);
                     }
                     break;
 
                 case "openGoogleGameAd":
-                    if (ParseCommand<GoogleGameAdCommand>(command.Payload, out var open_google_game_ad_command))
+                    if (ParseCommand<GoogleGameAdCommand>(command.Payload, out var googleGameAdCommand))
                     {
-                        OpenGoogleGameAd(open_google_game_ad_command);
+                        OpenGoogleGameAd(googleGameAdCommand);
                     }
                     break;
 
                 case "openGoogleContentAd":
-                    if (ParseCommand<GoogleContentAdCommand>(command.Payload, out var open_google_content_ad_command))
+                    if (ParseCommand<GoogleContentAdCommand>(command.Payload, out var googleContentAdCommand))
                     {
-                        OpenGoogleContentAd(open_google_content_ad_command);
+                        OpenGoogleContentAd(googleContentAdCommand);
                     }
                     break;
 
@@ -119,16 +119,16 @@ namespace SeldaLor.ViewModels
                     break;
 
                 case "openShare":
-                    if (ParseCommand<SharingCommand>(command.Payload, out var open_share_command))
+                    if (ParseCommand<SharingCommand>(command.Payload, out var sharingCommand))
                     {
-                        OpenShare(open_share_command);
+                        OpenShare(sharingCommand);
                     }
                     break;
 
                 case "openPay":
-                    if (ParseCommand<PayCommand>(command.Payload, out var pay_command))
+                    if (ParseCommand<PayCommand>(command.Payload, out var payCommand))
                     {
-                        OpenPayment(pay_command);
+                        OpenPayment(payCommand);
                     }
                     break;
 
@@ -157,9 +157,9 @@ namespace SeldaLor.ViewModels
             {
                 var serializer = new DataContractJsonSerializer(typeof(T));
 
-                using (var ms = new MemoryStream(Encoding.UTF8.GetBytes(json)))
+                using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(json)))
                 {
-                    if (serializer.ReadObject(ms) is T target)
+                    if (serializer.ReadObject(stream) is T target)
                     {
                         command = target;
                         return true;
@@ -370,16 +370,16 @@ namespace SeldaLor.ViewModels
             {
                 var serializer = new DataContractJsonSerializer(typeof(IList<AssetsInfo>));
 
-                using (var ms = new MemoryStream())
+                using (var stream = new MemoryStream())
                 {
-                    serializer.WriteObject(ms, PaymentManager2.AssetsList);
+                    serializer.WriteObject(stream, PaymentManager2.AssetsList);
 
                     // The stream must be rewound after writing; otherwise ReadToEnd would return
                     // an empty string and the callback would be skipped.
-                    ms.Position = 0;
-                    using (var sr = new StreamReader(ms))
+                    stream.Position = 0;
+                    using (var reader = new StreamReader(stream))
                     {
-                        json = sr.ReadToEnd();
+                        json = reader.ReadToEnd();
                     }
                 }
             }

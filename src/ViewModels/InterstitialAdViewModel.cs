@@ -155,26 +155,26 @@ namespace SeldaLor.ViewModels
                 return;
             }
             var api = new Services.Apis.AdApi();
-            var res = await api.GetAdAsync(AdUnitId, !_isFirstRequest);
-            if (!res.ReturnValue)
+            var result = await api.GetAdAsync(AdUnitId, !_isFirstRequest);
+            if (!result.ReturnValue)
             {
                 Close();
                 return;                
             }
-            var advertisement = res.Tag as AdUnit;
-            if (advertisement == null)
+            var adUnit = result.Tag as AdUnit;
+            if (adUnit == null)
             {
                 Close();
                 return;
             }
-            if (advertisement.Type != AdSlotType.Interstitial)
+            if (adUnit.Type != AdSlotType.Interstitial)
             {
                 Close();
                 return;
             }
-            if (advertisement.RefreshTime > 0)
-                _refreshInterval = advertisement.RefreshTime;
-            var adItem = advertisement.Advertisement?.FirstOrDefault();
+            if (adUnit.RefreshTime > 0)
+                _refreshInterval = adUnit.RefreshTime;
+            var adItem = adUnit.Advertisement?.FirstOrDefault();
             if (adItem == null)
             {
                 Close();

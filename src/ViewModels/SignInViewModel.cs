@@ -654,8 +654,8 @@ namespace SeldaLor.ViewModels
             PrivacyUrl = privacyUrl;
             if (PrivacyUrl.Contains("{0}"))
             {
-                var lan = DeviceInfo.Info.UiLanguage;
-                PrivacyUrl = PrivacyUrl.Replace("{0}", lan);
+                var language = DeviceInfo.Info.UiLanguage;
+                PrivacyUrl = PrivacyUrl.Replace("{0}", language);
                 // Runs off the calling thread so Initialize does not wait on the network. Until
                 // the check finishes, ViewAgreement opens the localized form.
                 Task.Run(async () =>
@@ -1575,12 +1575,12 @@ namespace SeldaLor.ViewModels
         private async void NavigateToThirdPartyLogin(ThirdLoginInfo thirdLoginInfo)
         {
             var providerName = thirdLoginInfo.Id;
-            var dvWidth = thirdLoginInfo.Width == 0 ? 750 : thirdLoginInfo.Width;
-            var dvHeight = thirdLoginInfo.Height == 0 ? 450 : thirdLoginInfo.Height;
-            var arr = thirdLoginInfo.Id.Split('_');
-            if (arr.Length == 2)
+            var width = thirdLoginInfo.Width == 0 ? 750 : thirdLoginInfo.Width;
+            var height = thirdLoginInfo.Height == 0 ? 450 : thirdLoginInfo.Height;
+            var parts = thirdLoginInfo.Id.Split('_');
+            if (parts.Length == 2)
             {
-                providerName = arr[0];
+                providerName = parts[0];
             }
             await TrackEventManager.TrackEventAsync("press_third_login_btn", providerName);
             var providerUrl = $"https://api.game-portal.example/thirdlogin/index?flag=1&tag={providerName}&token={AppManager.AppInfo.Token.Id}";
@@ -1593,8 +1593,8 @@ namespace SeldaLor.ViewModels
                     Tcs = Tcs,
                     CurrentFrame = CurrentFrame,
                     Url = providerUrl,
-                    Height = dvHeight,
-                    Width = dvWidth,
+                    Height = height,
+                    Width = width,
                 };
                 CurrentFrame.Navigate(typeof(ThirdLoginPage), data, new EntranceNavigationTransitionInfo());
             }

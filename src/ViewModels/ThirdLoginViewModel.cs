@@ -55,22 +55,22 @@ namespace SeldaLor.ViewModels
 
         public void OnScriptNotify(object sender, NotifyEventArgs e)
         {
-            var v = e.Value;
-            if (string.IsNullOrEmpty(v))
+            var value = e.Value;
+            if (string.IsNullOrEmpty(value))
             {
                 return;
             }
 
-            ThirdLoginResultProcess(v);
+            ThirdLoginResultProcess(value);
         }
 
         private async void ThirdLoginResultProcess(string json)
         {
             try
             {
-                var js = new DataContractJsonSerializer(typeof(ThirdLoginResult));
-                using var ms = new MemoryStream(Encoding.UTF8.GetBytes(json));
-                if (js.ReadObject(ms) is ThirdLoginResult model)
+                var serializer = new DataContractJsonSerializer(typeof(ThirdLoginResult));
+                using var stream = new MemoryStream(Encoding.UTF8.GetBytes(json));
+                if (serializer.ReadObject(stream) is ThirdLoginResult model)
                 {
                     if (model.ReturnValue)
                     {
