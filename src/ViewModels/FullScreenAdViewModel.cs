@@ -210,20 +210,18 @@ namespace SeldaLor.ViewModels
             // Used only when the call succeeds and its tag is a full-screen unit with at least one
             // advertisement; only the first advertisement is cached.
             if (response.ReturnValue && response.Tag is AdUnit {Type: AdSlotType.FullScreen} zone &&
-                (zone.Advertisement?.FirstOrDefault()) is { } ev)
+                (zone.Advertisement?.FirstOrDefault()) is { } advert)
             {
-                var advert = ev;
-
-                var cachePath = advert.Source;
+                var source = advert.Source;
                 // Images and videos go into separate caches under the same CachePath. Other
                 // resource types are not pre-cached, but SaveAdInfo still runs for them.
                 if (advert.ResourceType == MediaType.Image)
                 {
-                    await ImageCache.Instance.PreCacheAsync(new Uri(cachePath), CachePath);
+                    await ImageCache.Instance.PreCacheAsync(new Uri(source), CachePath);
                 }
                 else if (advert.ResourceType == MediaType.Video)
                 {
-                    await FileCache.Instance.PreCacheAsync(new Uri(cachePath), CachePath);
+                    await FileCache.Instance.PreCacheAsync(new Uri(source), CachePath);
                 }
 
                 SaveAdInfo(advert);
@@ -273,7 +271,7 @@ namespace SeldaLor.ViewModels
                 return null;
             }
 
-            var item = new Advertisement
+            return new Advertisement
             {
                 Id = (string) composite["Id"],
                 Key = (string) composite["Key"],
@@ -288,7 +286,6 @@ namespace SeldaLor.ViewModels
                 MarketIdType = (string) composite["MarketIdType"],
                 Pfn = (string) composite["Pfn"]
             };
-            return item;
         }
 
         private void RemoveAdInfo(string hashId)

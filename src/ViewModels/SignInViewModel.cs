@@ -576,7 +576,7 @@ namespace SeldaLor.ViewModels
             {
                 foreach (UserHistoryItem item in e.OldItems)
                 {
-                    AuthenticationManager2.DeleteCacheUserAsync(((UserHistoryItem) item).Account);
+                    AuthenticationManager2.DeleteCacheUserAsync(item.Account);
                 }
 
                 IsComboOpen = false;
