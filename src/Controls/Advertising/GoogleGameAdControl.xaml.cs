@@ -12,18 +12,19 @@ using SeldaLor.ViewModels;
 using System;
 using System.Threading.Tasks;
 using Windows.UI.Xaml;
-using Ch = Windows.UI.Xaml.Controls;
+using Windows.UI.Xaml.Controls;
+using Windows.UI.Xaml.Controls.Primitives;
 
 namespace SeldaLor.Controls.Advertising
 {
-    internal sealed partial class GoogleGameAdControl : Ch.UserControl
+    internal sealed partial class GoogleGameAdControl : UserControl
     {
         /// <summary>
         /// Set in Show when an explicit size is kept, and read on each resize to choose re-centring
         /// over stretching.
         /// </summary>
         bool _isCustomSize;
-        Ch.Primitives.Popup _popup;
+        Popup _popup;
 
         public GoogleGameAdControl()
         {
@@ -44,7 +45,7 @@ namespace SeldaLor.Controls.Advertising
 
             // The chained assignments size both the popup and LayoutRoot to the current window
             // bounds before any custom size is applied.
-            _popup = new Ch.Primitives.Popup()
+            _popup = new Popup()
             {
                 Child = this,
                 Width = LayoutRoot.Width = Window.Current.Bounds.Width,

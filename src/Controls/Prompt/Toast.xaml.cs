@@ -38,7 +38,7 @@ namespace SeldaLor.Controls.Prompt
             this.Width = Windows.UI.Xaml.Window.Current.Bounds.Width;
             this.Height = Windows.UI.Xaml.Window.Current.Bounds.Height;
             global::Windows.UI.Xaml.Window.Current.SizeChanged += CurrentOnSizeChanged;
-            Windows.UI.Xaml.Controls.Primitives.Popup popup = new Popup()
+            Popup popup = new Popup()
             {
                 IsOpen = true,
                 Child = this,
