@@ -41,7 +41,7 @@ namespace SeldaLor.ViewModels
         /// Created on the first StartTimer and reused after that; each restart stops it before
         /// starting it again.
         /// </summary>
-        private DispatcherTimer _codeTimer;
+        private DispatcherTimer _skipTimer;
         /// <summary>
         /// Only StopTimer sets this to true, and Close refuses to finish while it is false and the
         /// task is still open.
@@ -311,14 +311,14 @@ namespace SeldaLor.ViewModels
         private void StartTimer()
         {
             IsSkipIconVisible = false;
-            _codeTimer?.Stop();
-            if (_codeTimer == null)
+            _skipTimer?.Stop();
+            if (_skipTimer == null)
             {
-                _codeTimer = new DispatcherTimer
+                _skipTimer = new DispatcherTimer
                 {
                     Interval = TimeSpan.FromSeconds(1)
                 };
-                _codeTimer.Tick += (sender, o) =>
+                _skipTimer.Tick += (sender, o) =>
                 {
                     // Ticks once per second and never goes below zero. Starting from 5, the fifth
                     // tick reaches 0, shows "0s" and calls StopTimer.
@@ -335,7 +335,7 @@ namespace SeldaLor.ViewModels
                 };
             }
 
-            _codeTimer.Start();
+            _skipTimer.Start();
             // Set after Start, so Close keeps refusing until StopTimer enables it.
             _isTipsEnable = false;
         }
@@ -346,7 +346,7 @@ namespace SeldaLor.ViewModels
             // localized skip text.
             _countDown = TimerInterval;
             _isTipsEnable = true;
-            _codeTimer?.Stop();
+            _skipTimer?.Stop();
             TipsContent = ResourceLoaderHelper.GetString("SkipAd");
             IsSkipIconVisible = true;
         }
