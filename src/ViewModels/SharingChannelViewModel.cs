@@ -30,7 +30,7 @@ namespace SeldaLor.ViewModels
         private Frame _navigateFrame;
         private TaskCompletionSource<ServiceResult> _tcs;
 
-        #region Implements of NavigatableViewModel
+        #region Implements of INavigationAware
         public override void OnNavigatedTo(Windows.UI.Xaml.Navigation.NavigationMode e, object param, Type sourcePageType)
         {
             base.OnNavigatedTo(e, param, sourcePageType);
