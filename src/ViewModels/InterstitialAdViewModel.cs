@@ -89,7 +89,7 @@ namespace SeldaLor.ViewModels
             }
         }
 
-        private Action<AdClickEventArgs>? _clickHandler;
+        private Action<AdClickEventArgs> _clickHandler;
 
         public InterstitialAdViewModel()
         {

@@ -22,10 +22,10 @@ namespace SeldaLor.ViewModels
     class PaymentChannelViewModel : BaseViewModel
     {
         string _price;
-        PayCommand? _payObject = null;
-        Action? _callback;
-        Frame? _navigateFrame;
-        TaskCompletionSource<ServiceResult>? _tcs;
+        PayCommand _payObject = null;
+        Action _callback;
+        Frame _navigateFrame;
+        TaskCompletionSource<ServiceResult> _tcs;
 
         public string Price
         {
