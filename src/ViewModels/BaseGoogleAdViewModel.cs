@@ -69,8 +69,8 @@ namespace SeldaLor.ViewModels
         {
             // Values come from script in the ad page; any value other than the two handled below
             // is ignored.
-            string s = e.Value;
-            switch (s)
+            string value = e.Value;
+            switch (value)
             {
                 // AdSense 广告关闭
                 case "CloseAdWindow":

@@ -57,20 +57,20 @@ namespace SeldaLor.ViewModels
         {
             if (string.IsNullOrEmpty(_payObject?.GoodsKey))
                 return;
-            var res = await PaymentManager2.GetPayChannelAsync(_payObject.GoodsKey);
-            if (!res.ReturnValue)
+            var result = await PaymentManager2.GetPayChannelAsync(_payObject.GoodsKey);
+            if (!result.ReturnValue)
             {
                 return;
             }
-            if(res.Tag is GoodsPayChannel data)
+            if(result.Tag is GoodsPayChannel data)
             {
                 if (data.GoodsInfo != null)
                 {
                     Price = data.GoodsInfo.Price;
                 }
-                foreach(var c in data.Channels)
+                foreach(var channel in data.Channels)
                 {
-                    Channels.Add(c);
+                    Channels.Add(channel);
                 }
             }
         }

@@ -1180,10 +1180,10 @@ namespace SeldaLor.ViewModels
         {
             if (!IsEmailCodeBtnEnable)
             {
-                var moment = DateTime.UtcNow - _lastEmailCodeTime;
-                if (moment.TotalSeconds > 0)
+                var elapsed = DateTime.UtcNow - _lastEmailCodeTime;
+                if (elapsed.TotalSeconds > 0)
                 {
-                    _emailCountDown -= (int)moment.TotalSeconds;
+                    _emailCountDown -= (int)elapsed.TotalSeconds;
                     if (_emailCountDown <= 0)
                     {
                         EmailCodeStopTimer();
@@ -1193,10 +1193,10 @@ namespace SeldaLor.ViewModels
 
             if (!IsMobileCodeBtnEnable)
             {
-                var moment = DateTime.UtcNow - _lastMobileCodeTime;
-                if (moment.TotalSeconds > 0)
+                var elapsed = DateTime.UtcNow - _lastMobileCodeTime;
+                if (elapsed.TotalSeconds > 0)
                 {
-                    _mobileCountDown -= (int)moment.TotalSeconds;
+                    _mobileCountDown -= (int)elapsed.TotalSeconds;
                     if (_mobileCountDown <= 0)
                     {
                         MobileCodeStopTimer();
@@ -1206,10 +1206,10 @@ namespace SeldaLor.ViewModels
 
             if (!IsMobileLoginCodeBtnEnable)
             {
-                var moment = DateTime.UtcNow - _lastMobileLoginCodeTime;
-                if (moment.TotalSeconds > 0)
+                var elapsed = DateTime.UtcNow - _lastMobileLoginCodeTime;
+                if (elapsed.TotalSeconds > 0)
                 {
-                    _mobileLoginCountDown -= (int)moment.TotalSeconds;
+                    _mobileLoginCountDown -= (int)elapsed.TotalSeconds;
                     if (_mobileLoginCountDown <= 0)
                     {
                         MobileLoginCodeStopTimer();
