@@ -30,7 +30,7 @@ namespace SeldaLor.ViewModels
         /// Seconds left before skipping is allowed. StopTimer resets it to TimerInterval, so a
         /// later StartTimer counts down from 5 again.
         /// </summary>
-        private int _countDown = 5;
+        private int _countDown = TimerInterval;
         private const int TimerInterval = 5;
         /// <summary>
         /// The first label matches the starting count, for example "5s", and stays until the first
@@ -41,7 +41,7 @@ namespace SeldaLor.ViewModels
         /// Created on the first StartTimer and reused after that; each restart stops it before
         /// starting it again.
         /// </summary>
-        private DispatcherTimer _codeTimer;
+        private DispatcherTimer _skipTimer;
         /// <summary>
         /// Only StopTimer sets this to true, and Close refuses to finish while it is false and the
         /// task is still open.
@@ -210,20 +210,18 @@ namespace SeldaLor.ViewModels
             // Used only when the call succeeds and its tag is a full-screen unit with at least one
             // advertisement; only the first advertisement is cached.
             if (response.ReturnValue && response.Tag is AdUnit {Type: AdSlotType.FullScreen} zone &&
-                (zone.Advertisement?.FirstOrDefault()) is { } ev)
+                (zone.Advertisement?.FirstOrDefault()) is { } advert)
             {
-                var advert = ev;
-
-                var cachePath = advert.Source;
+                var source = advert.Source;
                 // Images and videos go into separate caches under the same CachePath. Other
                 // resource types are not pre-cached, but SaveAdInfo still runs for them.
                 if (advert.ResourceType == MediaType.Image)
                 {
-                    await ImageCache.Instance.PreCacheAsync(new Uri(cachePath), CachePath);
+                    await ImageCache.Instance.PreCacheAsync(new Uri(source), CachePath);
                 }
                 else if (advert.ResourceType == MediaType.Video)
                 {
-                    await FileCache.Instance.PreCacheAsync(new Uri(cachePath), CachePath);
+                    await FileCache.Instance.PreCacheAsync(new Uri(source), CachePath);
                 }
 
                 SaveAdInfo(advert);
@@ -273,7 +271,7 @@ namespace SeldaLor.ViewModels
                 return null;
             }
 
-            var item = new Advertisement
+            return new Advertisement
             {
                 Id = (string) composite["Id"],
                 Key = (string) composite["Key"],
@@ -288,7 +286,6 @@ namespace SeldaLor.ViewModels
                 MarketIdType = (string) composite["MarketIdType"],
                 Pfn = (string) composite["Pfn"]
             };
-            return item;
         }
 
         private void RemoveAdInfo(string hashId)
@@ -314,14 +311,14 @@ namespace SeldaLor.ViewModels
         private void StartTimer()
         {
             IsSkipIconVisible = false;
-            _codeTimer?.Stop();
-            if (_codeTimer == null)
+            _skipTimer?.Stop();
+            if (_skipTimer == null)
             {
-                _codeTimer = new DispatcherTimer
+                _skipTimer = new DispatcherTimer
                 {
                     Interval = TimeSpan.FromSeconds(1)
                 };
-                _codeTimer.Tick += (sender, o) =>
+                _skipTimer.Tick += (sender, o) =>
                 {
                     // Ticks once per second and never goes below zero. Starting from 5, the fifth
                     // tick reaches 0, shows "0s" and calls StopTimer.
@@ -338,7 +335,7 @@ namespace SeldaLor.ViewModels
                 };
             }
 
-            _codeTimer.Start();
+            _skipTimer.Start();
             // Set after Start, so Close keeps refusing until StopTimer enables it.
             _isTipsEnable = false;
         }
@@ -349,7 +346,7 @@ namespace SeldaLor.ViewModels
             // localized skip text.
             _countDown = TimerInterval;
             _isTipsEnable = true;
-            _codeTimer?.Stop();
+            _skipTimer?.Stop();
             TipsContent = ResourceLoaderHelper.GetString("SkipAd");
             IsSkipIconVisible = true;
         }

@@ -30,7 +30,7 @@ namespace SeldaLor.ViewModels
 		/// <summary>
 		/// Not reset by StopCloseTimer, unlike the skip countdown, which StopSkipTimer resets.
 		/// </summary>
-		private int _closeCountDown = 40;
+		private int _closeCountDown = CloseTimeInterval;
 		private const int CloseTimeInterval = 40;
 		private DispatcherTimer _closeTimer;
 		/// <summary>
@@ -43,7 +43,7 @@ namespace SeldaLor.ViewModels
 		/// refresh timer from ever starting.
 		/// </summary>
 		private bool _isRefreshEnable = true;
-		private int _skipCountDown = 10;
+		private int _skipCountDown = SkipTimerInterval;
 		private const int SkipTimerInterval = 10;
 		private DispatcherTimer _skipTimer;
 		private bool _isTipsEnable;
@@ -109,26 +109,26 @@ namespace SeldaLor.ViewModels
 				}
 				else
 				{
-					if (!(response.Tag is Models.AdUnit tag))
+					if (!(response.Tag is Models.AdUnit adUnit))
 					{
 						StopCloseTimer();
 					}
 					else
 					{
-						if (tag.Type != Models.AdSlotType.FullScreenInterstitial)
+						if (adUnit.Type != Models.AdSlotType.FullScreenInterstitial)
 						{
 							StopCloseTimer();
 						}
 						else
 						{
 							// Zero or negative refresh times keep the previous interval.
-							if (tag.RefreshTime > 0)
+							if (adUnit.RefreshTime > 0)
 							{
-								_refreshInterval = tag.RefreshTime;
+								_refreshInterval = adUnit.RefreshTime;
 							}
 
 							// Only the first advertisement of the unit is shown.
-							var advertisement = tag.Advertisement?.FirstOrDefault();
+							var advertisement = adUnit.Advertisement?.FirstOrDefault();
 							if (advertisement == null)
 							{
 								StopCloseTimer();

@@ -576,7 +576,7 @@ namespace SeldaLor.ViewModels
             {
                 foreach (UserHistoryItem item in e.OldItems)
                 {
-                    AuthenticationManager2.DeleteCacheUserAsync(((UserHistoryItem) item).Account);
+                    AuthenticationManager2.DeleteCacheUserAsync(item.Account);
                 }
 
                 IsComboOpen = false;
@@ -654,8 +654,8 @@ namespace SeldaLor.ViewModels
             PrivacyUrl = privacyUrl;
             if (PrivacyUrl.Contains("{0}"))
             {
-                var lan = DeviceInfo.Info.UiLanguage;
-                PrivacyUrl = PrivacyUrl.Replace("{0}", lan);
+                var language = DeviceInfo.Info.UiLanguage;
+                PrivacyUrl = PrivacyUrl.Replace("{0}", language);
                 // Runs off the calling thread so Initialize does not wait on the network. Until
                 // the check finishes, ViewAgreement opens the localized form.
                 Task.Run(async () =>
@@ -1180,10 +1180,10 @@ namespace SeldaLor.ViewModels
         {
             if (!IsEmailCodeBtnEnable)
             {
-                var moment = DateTime.UtcNow - _lastEmailCodeTime;
-                if (moment.TotalSeconds > 0)
+                var elapsed = DateTime.UtcNow - _lastEmailCodeTime;
+                if (elapsed.TotalSeconds > 0)
                 {
-                    _emailCountDown -= (int)moment.TotalSeconds;
+                    _emailCountDown -= (int)elapsed.TotalSeconds;
                     if (_emailCountDown <= 0)
                     {
                         EmailCodeStopTimer();
@@ -1193,10 +1193,10 @@ namespace SeldaLor.ViewModels
 
             if (!IsMobileCodeBtnEnable)
             {
-                var moment = DateTime.UtcNow - _lastMobileCodeTime;
-                if (moment.TotalSeconds > 0)
+                var elapsed = DateTime.UtcNow - _lastMobileCodeTime;
+                if (elapsed.TotalSeconds > 0)
                 {
-                    _mobileCountDown -= (int)moment.TotalSeconds;
+                    _mobileCountDown -= (int)elapsed.TotalSeconds;
                     if (_mobileCountDown <= 0)
                     {
                         MobileCodeStopTimer();
@@ -1206,10 +1206,10 @@ namespace SeldaLor.ViewModels
 
             if (!IsMobileLoginCodeBtnEnable)
             {
-                var moment = DateTime.UtcNow - _lastMobileLoginCodeTime;
-                if (moment.TotalSeconds > 0)
+                var elapsed = DateTime.UtcNow - _lastMobileLoginCodeTime;
+                if (elapsed.TotalSeconds > 0)
                 {
-                    _mobileLoginCountDown -= (int)moment.TotalSeconds;
+                    _mobileLoginCountDown -= (int)elapsed.TotalSeconds;
                     if (_mobileLoginCountDown <= 0)
                     {
                         MobileLoginCodeStopTimer();
@@ -1575,12 +1575,12 @@ namespace SeldaLor.ViewModels
         private async void NavigateToThirdPartyLogin(ThirdLoginInfo thirdLoginInfo)
         {
             var providerName = thirdLoginInfo.Id;
-            var dvWidth = thirdLoginInfo.Width == 0 ? 750 : thirdLoginInfo.Width;
-            var dvHeight = thirdLoginInfo.Height == 0 ? 450 : thirdLoginInfo.Height;
-            var arr = thirdLoginInfo.Id.Split('_');
-            if (arr.Length == 2)
+            var width = thirdLoginInfo.Width == 0 ? 750 : thirdLoginInfo.Width;
+            var height = thirdLoginInfo.Height == 0 ? 450 : thirdLoginInfo.Height;
+            var parts = thirdLoginInfo.Id.Split('_');
+            if (parts.Length == 2)
             {
-                providerName = arr[0];
+                providerName = parts[0];
             }
             await TrackEventManager.TrackEventAsync("press_third_login_btn", providerName);
             var providerUrl = $"https://api.game-portal.example/thirdlogin/index?flag=1&tag={providerName}&token={AppManager.AppInfo.Token.Id}";
@@ -1593,8 +1593,8 @@ namespace SeldaLor.ViewModels
                     Tcs = Tcs,
                     CurrentFrame = CurrentFrame,
                     Url = providerUrl,
-                    Height = dvHeight,
-                    Width = dvWidth,
+                    Height = height,
+                    Width = width,
                 };
                 CurrentFrame.Navigate(typeof(ThirdLoginPage), data, new EntranceNavigationTransitionInfo());
             }
