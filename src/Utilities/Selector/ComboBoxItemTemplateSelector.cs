@@ -9,9 +9,9 @@ using Windows.UI.Xaml.Controls;
 namespace SeldaLor.Utilities.Selector
 {
     /// <summary>
-    /// ComboxBoxItemTemplateSelector 模板选择器
+    /// ComboBoxItemTemplateSelector 模板选择器
     /// </summary>
-    internal sealed class ComboxBoxItemTemplateSelector : DataTemplateSelector
+    internal sealed class ComboBoxItemTemplateSelector : DataTemplateSelector
     {
         /// <summary>
         /// 选择模板
