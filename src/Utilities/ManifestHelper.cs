@@ -1,6 +1,6 @@
 /*
  * Reads the installed package's AppxManifest.xml as text, parses it with XmlDocument and collects
- * the Name attribute of each child of its Capabilities element into a list. EnsuareManifestSettings
+ * the Name attribute of each child of its Capabilities element into a list. EnsureManifestSettings
  * throws, to the caller that awaits it, when that list lacks internetClient. GetCapabilities turns a
  * failure while reading the file into an empty list.
  */
@@ -35,18 +35,18 @@ namespace SeldaLor.Utilities
         {
             // Reads the manifest from the package's install folder, so the check reflects what was
             // packaged with the app.
-            StorageFile sf = await Package.Current.InstalledLocation.GetFileAsync(FileName);
-            string conString = await FileIO.ReadTextAsync(sf);
-            XmlDocument xm = new XmlDocument();
-            xm.LoadXml(conString);
+            StorageFile manifestFile = await Package.Current.InstalledLocation.GetFileAsync(FileName);
+            string manifestText = await FileIO.ReadTextAsync(manifestFile);
+            XmlDocument manifest = new XmlDocument();
+            manifest.LoadXml(manifestText);
             // Returns the children of the Capabilities element, wherever it stands in the manifest.
-            return xm.GetElementsByTagName("Capabilities")[0].ChildNodes;
+            return manifest.GetElementsByTagName("Capabilities")[0].ChildNodes;
         }
 
         /// <summary>
         ///确认清单能力是否开启
         /// </summary>
-        public static async Task EnsuareManifestSettings()
+        public static async Task EnsureManifestSettings()
         {
             List<string> caps = await GetCapabilities();
             // List.Contains compares strings exactly and case-sensitively, so only the spelling
@@ -64,12 +64,12 @@ namespace SeldaLor.Utilities
             List<string> caps = new List<string>();
             try
             {
-                XmlNodeList xnl = await InitAppxmanifestFile();
+                XmlNodeList capabilityNodes = await InitAppxmanifestFile();
                 // Walks every child of Capabilities; comments, whitespace and children without a
                 // Name attribute are skipped.
-                for (int i = 0; i < xnl.Count; i++)
+                for (int i = 0; i < capabilityNodes.Count; i++)
                 {
-                    XmlAttribute name = xnl[i].Attributes?["Name"];
+                    XmlAttribute name = capabilityNodes[i].Attributes?["Name"];
                     if (name != null) caps.Add(name.Value);
                 }
                 return caps;
