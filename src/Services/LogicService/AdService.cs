@@ -126,10 +126,10 @@ namespace SeldaLor.Services.LogicService
                 var xmlser = new XmlSerializer(typeof(FormattedResult));
                 using (var ms = new MemoryStream(Encoding.UTF8.GetBytes(xml)))
                 {
-                    if (xmlser.Deserialize(ms) is FormattedResult x)
+                    if (xmlser.Deserialize(ms) is FormattedResult formattedResult)
                     {
-                        result.ErrorCode =  x.Result.ToLower() == "success" ? 0 : int.Parse(x.ErrCode);
-                        result.ErrorMessage = x.ErrMsg;
+                        result.ErrorCode =  formattedResult.Result.ToLower() == "success" ? 0 : int.Parse(formattedResult.ErrCode);
+                        result.ErrorMessage = formattedResult.ErrMsg;
                     }
                 }
             }

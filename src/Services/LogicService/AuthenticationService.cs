@@ -259,10 +259,10 @@ namespace SeldaLor.Services.LogicService
                     var xmlSerializer = new XmlSerializer(typeof(SimpleResult));
                     using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(xml)))
                     {
-                        if (xmlSerializer.Deserialize(stream) is SimpleResult unit)
+                        if (xmlSerializer.Deserialize(stream) is SimpleResult simpleResult)
                         {
-                            result.ErrorCode = unit.Result.ToLower() == "success" ? (int)MErrorCode.Success : (int)MErrorCode.OtherProblem;
-                            result.ErrorMessage = unit.ErrMsg;
+                            result.ErrorCode = simpleResult.Result.ToLower() == "success" ? (int)MErrorCode.Success : (int)MErrorCode.OtherProblem;
+                            result.ErrorMessage = simpleResult.ErrMsg;
                         }
                     }
                 }

@@ -83,10 +83,10 @@ namespace SeldaLor.Services.LogicService
 
             // A null, non-string or empty response skips parsing and returns a default
             // ServiceResult.
-            if (target is string x && !string.IsNullOrEmpty(x))
+            if (target is string text && !string.IsNullOrEmpty(text))
             {
                 var serializer = new XmlSerializer(typeof(CertificationResult));
-                var bytes = Encoding.UTF8.GetBytes(x);
+                var bytes = Encoding.UTF8.GetBytes(text);
 
                 using (var stream = new MemoryStream(bytes))
                 {
@@ -126,7 +126,7 @@ namespace SeldaLor.Services.LogicService
         {
             var result = new ServiceResult();
 
-            if (target is string x && !string.IsNullOrEmpty(x))
+            if (target is string text && !string.IsNullOrEmpty(text))
             {
                 // DateTime members of SystemTimeInfo are read in this fixed pattern with invariant
                 // culture, so the device's regional settings don't change how they parse.
@@ -136,17 +136,17 @@ namespace SeldaLor.Services.LogicService
                 {
                     DateTimeFormat = dateTimeFormat
                 });
-                var bytes = Encoding.UTF8.GetBytes(x);
+                var bytes = Encoding.UTF8.GetBytes(text);
 
                 using (var stream = new MemoryStream(bytes))
                 {
-                    if (serializer.ReadObject(stream) is SystemTimeInfo userCertification)
+                    if (serializer.ReadObject(stream) is SystemTimeInfo systemTime)
                     {
                         // Only a code of "0" copies Data into Tag. Any other code leaves Tag at
                         // its default and sets neither ErrorCode nor ErrorMessage.
-                        if (userCertification.Code == "0")
+                        if (systemTime.Code == "0")
                         {
-                            result.Tag = userCertification.Data;
+                            result.Tag = systemTime.Data;
                         }
                     }
                 }

@@ -53,7 +53,7 @@ namespace SeldaLor.Services.LogicService
         {
             var result = new ServiceResult();
 
-            if (target is string x && !string.IsNullOrEmpty(x))
+            if (target is string text && !string.IsNullOrEmpty(text))
             {
 
             }
@@ -93,7 +93,7 @@ namespace SeldaLor.Services.LogicService
         {
             var result = new ServiceResult();
 
-            if (target is string x && !string.IsNullOrEmpty(x))
+            if (target is string text && !string.IsNullOrEmpty(text))
             {
 
             }

@@ -183,14 +183,14 @@ namespace SeldaLor.Services.LogicService
                 var serializer = new XmlSerializer(typeof(FormattedResult));
                 using (var stream = new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(content)))
                 {
-                    if (serializer.Deserialize(stream) is FormattedResult appInfo)
+                    if (serializer.Deserialize(stream) is FormattedResult formattedResult)
                     {
                         // A Result of "success" in any letter case gives ErrorCode 0; otherwise
                         // ErrCode is parsed. For example, Result "fail" with ErrCode "1002" gives
                         // 1002. A non-numeric ErrCode makes int.Parse throw, which ProcessResult
                         // turns into a ParseJsonError result.
-                        result.ErrorCode = appInfo.Result.ToLower() == "success" ? 0 : int.Parse(appInfo.ErrCode);
-                        result.ErrorMessage = appInfo.ErrMsg;
+                        result.ErrorCode = formattedResult.Result.ToLower() == "success" ? 0 : int.Parse(formattedResult.ErrCode);
+                        result.ErrorMessage = formattedResult.ErrMsg;
                     }
                 }
             }
@@ -227,10 +227,10 @@ namespace SeldaLor.Services.LogicService
                 var serializer = new DataContractJsonSerializer(typeof(InitLanguageInfo));
                 using (MemoryStream stream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(content)))
                 {              
-                    if (serializer.ReadObject(stream) is InitLanguageInfo appInfo)
+                    if (serializer.ReadObject(stream) is InitLanguageInfo languageInfo)
                     {
-                        if (appInfo.Code == "0")
-                            result.Tag = appInfo.Data;
+                        if (languageInfo.Code == "0")
+                            result.Tag = languageInfo.Data;
                     }
                 }
             }

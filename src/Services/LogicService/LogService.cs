@@ -55,10 +55,10 @@ namespace SeldaLor.Services.LogicService
             var result = new ServiceResult();
 
             // A null, non-string or empty reply leaves the default ServiceResult.
-            if (target is string x && !string.IsNullOrEmpty(x))
+            if (target is string text && !string.IsNullOrEmpty(text))
             {
                 var serializer = new DataContractJsonSerializer(typeof(CommonResult));
-                var bytes = Encoding.UTF8.GetBytes(x);
+                var bytes = Encoding.UTF8.GetBytes(text);
 
                 using (var stream = new MemoryStream(bytes))
                 {

@@ -67,8 +67,8 @@ namespace SeldaLor.Services.Core.Transport
             var serializer = new System.Xml.Serialization.XmlSerializer(typeof(Models.ErrorInfo));
             using (var ms = new MemoryStream(Encoding.UTF8.GetBytes(str)))
             {
-                var obj = serializer.Deserialize(ms) as Models.ErrorInfo;
-                if (obj != null && int.TryParse(obj.Code, out int code))
+                var errorInfo = serializer.Deserialize(ms) as Models.ErrorInfo;
+                if (errorInfo != null && int.TryParse(errorInfo.Code, out int code))
                 {
                     // A parsed code that is not in ErrorList still returns true, with that code and
                     // no message.
