@@ -66,7 +66,7 @@ namespace SeldaLor.Services.LogicService
                     {
                         // Code "0" maps to ErrorCode 0. Any other code, including a missing one,
                         // maps to 16777215, and the server message is kept either way.
-                        result.ErrorCode = trackEventResponse.Code == "0" ? 0 : 16777215;
+                        result.ErrorCode = trackEventResponse.Code == "0" ? 0 : (int)MErrorCode.OtherProblem;
                         result.ErrorMessage = trackEventResponse.Message;
                     }
                 }

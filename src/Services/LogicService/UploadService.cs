@@ -62,7 +62,7 @@ namespace SeldaLor.Services.LogicService
                     // Code "0" gives ErrorCode 0 and returns Data in Tag. Any other code gives the
                     // fixed ErrorCode 16777215 with the server's Message; for example, Code "5"
                     // yields 16777215 and no Tag.
-                    result.ErrorCode = ((shareResult.Code == "0") ? 0 : 16777215);
+                    result.ErrorCode = ((shareResult.Code == "0") ? 0 : (int)MErrorCode.OtherProblem);
                     result.ErrorMessage = shareResult.Message;
                     if (shareResult.Code == "0")
                     {

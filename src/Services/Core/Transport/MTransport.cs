@@ -185,7 +185,7 @@ namespace SeldaLor.Services.Core.Transport
                 // Any other exception, including one from ProcessResult, becomes the 4105 error
                 // (0x1009 in ErrorList), with the exception's own message and the exception
                 // attached.
-                result = ErrorHandler.MakeErrorResult(4105);
+                result = ErrorHandler.MakeErrorResult(RequestErrorCode.ParseJsonError);
                 result.ErrorMessage = e.Message;
                 result.InnerException = e;
             }
