@@ -82,7 +82,7 @@ namespace SeldaLor
                 // A session id of zero means InitSession has not run, so no event is sent.
                 if (string.IsNullOrEmpty(AppManager.AppKey) || SessionId == 0)
                 {
-                    return ErrorHandler.MakeErrorResult(ErrorCode.TrackEventManager);
+                    return ErrorHandler.MakeErrorResult(ErrorCode.SetupMethodRequired);
                 }
 
                 if (_isFirstLaunchForCurVersion)

@@ -12,7 +12,6 @@ namespace SeldaLor.Services.Core.Transport
     internal static class ErrorCode
     {
         public const int SetupMethodRequired = 100;
-        public const int TrackEventManager = 100;
         public const int FunctionDisabled = 900;
     }
 
