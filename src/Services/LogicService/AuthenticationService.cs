@@ -289,7 +289,7 @@ namespace SeldaLor.Services.LogicService
             transport.Parameters.Add("phonenumber", phone);
             transport.TryAddTokenParameter();
             transport.TryAddSignParameter();
-            return await transport.RequestAsync(); ;
+            return await transport.RequestAsync();
         }
 
         private ServiceResult ParseGetCode(MTransport transport, object target)

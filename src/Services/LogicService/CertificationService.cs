@@ -51,9 +51,7 @@ namespace SeldaLor.Services.LogicService
             transport.TryAddTokenParameter();
             transport.TryAddSignParameter();
 
-            var result = await transport.RequestAsync();
-
-            return result;
+            return await transport.RequestAsync();
         }
 
         public async Task<ServiceResult> CertificateAsync(global::SeldaLor.Services.Apis.MCertification sender, IdDocumentType cardType, string cardId, string realName)
@@ -72,9 +70,7 @@ namespace SeldaLor.Services.LogicService
             transport.TryAddTokenParameter();
             transport.TryAddSignParameter();
 
-            var result = await transport.RequestAsync();
-
-            return result;
+            return await transport.RequestAsync();
         }
 
         ServiceResult ParseCertification(MTransport transport, object target)
@@ -117,9 +113,7 @@ namespace SeldaLor.Services.LogicService
             // Unlike the two certification calls, this adds only the sign parameter and no token.
             transport.TryAddSignParameter();
 
-            var result = await transport.RequestAsync();
-
-            return result;
+            return await transport.RequestAsync();
         }
 
         ServiceResult ParseCertificationTime(MTransport transport, object target)

@@ -44,9 +44,7 @@ namespace SeldaLor.Services.LogicService
             // this request.
             transport.Parameters.Add("flag", eventName);
 
-            var result = await transport.RequestAsync();
-
-            return result;
+            return await transport.RequestAsync();
         }
 
         ServiceResult ParseSetEventPoint(MTransport transport, object target)
@@ -84,9 +82,7 @@ namespace SeldaLor.Services.LogicService
             transport.ContentParameters.Add("debugType", "debug");
             transport.ContentParameters.Add("error", logs);
 
-            var result = await transport.RequestAsync();
-
-            return result;
+            return await transport.RequestAsync();
         }
 
         ServiceResult ParseUploadLogs(MTransport transport, object target)

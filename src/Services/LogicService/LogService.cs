@@ -45,9 +45,7 @@ namespace SeldaLor.Services.LogicService
 
             transport.TryAddSignParameter();
 
-            var result = await transport.RequestAsync();
-
-            return result;
+            return await transport.RequestAsync();
         }
 
         ServiceResult ParseTrackEvent(MTransport transport, object target)

@@ -77,10 +77,8 @@ namespace SeldaLor.Services.Core.Transport
                             // For a non-OK status the HTTP code itself becomes ErrorCode, so a 404
                             // gives ErrorCode 404 with the body as the message. responseData stays
                             // null, so EndRequest keeps this result.
-                            var error = (int)response.StatusCode;
-                            var errorResult = new Common.ServiceResult {ErrorCode = error};
-                            errorResult.ErrorMessage = await response.Content.ReadAsStringAsync();
-                            result = errorResult;
+                            result = new Common.ServiceResult {ErrorCode = (int)response.StatusCode};
+                            result.ErrorMessage = await response.Content.ReadAsStringAsync();
                         }
                     }
                 }

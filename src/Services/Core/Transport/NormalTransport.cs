@@ -45,8 +45,6 @@ namespace SeldaLor.Services.Core.Transport
                         }
                     }
                     request.Content = new HttpFormUrlEncodedContent(ContentParameters);
-                    result = null;
-                    responseText = null;
                     using (var response = await httpClient.SendRequestAsync(request))
                     {
                         if (response != null)
@@ -57,13 +55,12 @@ namespace SeldaLor.Services.Core.Transport
                             }
                             else
                             {
-                                var statusCode = response.StatusCode;
                                 // The HTTP status number becomes ErrorCode, so ReturnValue is
                                 // false for it; for example a 404 gives ErrorCode 404 with the
                                 // response body as the message.
                                 result = new ServiceResult
                                     {
-                                        ErrorCode = (int)statusCode,
+                                        ErrorCode = (int)response.StatusCode,
                                         ErrorMessage = await response.Content.ReadAsStringAsync()
                                     };
                             }
