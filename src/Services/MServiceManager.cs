@@ -15,10 +15,10 @@ namespace SeldaLor.Services
             if (Services.TryGetValue(typeof(T), out MService service))
                 return (T)service;
 
-            var nservice = new T();
-            Services.Add(typeof(T), nservice);
+            var newService = new T();
+            Services.Add(typeof(T), newService);
 
-            return nservice;
+            return newService;
         }
     }
 }

@@ -20,14 +20,14 @@ namespace SeldaLor.Utilities
 		/// Extra values follow the description, each preceded by a comma, e.g. ("failed", "a", "b")
 		/// gives failed,a,b; with no extra values only the description is logged.
 		/// </summary>
-		internal static async Task ShowError(string description, params string[] arrPara)
+		internal static async Task ShowError(string description, params string[] values)
 		{
 			var s = new StringBuilder();
 			s.Append(description);
-			foreach (var v in arrPara)
+			foreach (var value in values)
 			{
 				s.Append(",");
-				s.Append(v);
+				s.Append(value);
 			}
 
 			await ShowDebug(s.ToString());

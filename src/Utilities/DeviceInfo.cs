@@ -507,16 +507,16 @@ namespace SeldaLor.Utilities
 		/// </summary>
 		private string MapLanguage(string language)
 		{
-			foreach (var i in DefaultUiLanguageList)
+			foreach (var languageItem in DefaultUiLanguageList)
 			{
 				// Skips empty groups, whose FirstOrDefault would return null.
-				if (i.LanguageCodes.Any())
+				if (languageItem.LanguageCodes.Any())
 				{
-					foreach (var j in i.LanguageCodes)
+					foreach (var code in languageItem.LanguageCodes)
 					{
-						if (j.ToLower() == language.ToLower())
+						if (code.ToLower() == language.ToLower())
 						{
-							return i.LanguageCodes.FirstOrDefault();
+							return languageItem.LanguageCodes.FirstOrDefault();
 						}
 					}
 				}
@@ -545,9 +545,9 @@ namespace SeldaLor.Utilities
 		{
 			await CoreApplication.MainView.CoreWindow.Dispatcher.RunAsync(CoreDispatcherPriority.Normal, () =>
 			{
-				DisplayInformation dpi = DisplayInformation.GetForCurrentView();
+				DisplayInformation displayInfo = DisplayInformation.GetForCurrentView();
 				// RawPixelsPerViewPixel, e.g. 1.5 when the display is scaled to 150%.
-				Info.ScaleFactor = dpi.RawPixelsPerViewPixel;
+				Info.ScaleFactor = displayInfo.RawPixelsPerViewPixel;
 
 				if (Info.DeviceFamily == DeviceType.Mobile)
 				{
@@ -555,7 +555,7 @@ namespace SeldaLor.Utilities
 					// Portrait and None store the bounds width as ViewHeight and the height as
 					// ViewWidth, the reverse of landscape; an orientation outside these cases
 					// keeps the previous values.
-					switch (dpi.CurrentOrientation)
+					switch (displayInfo.CurrentOrientation)
 					{
 						case DisplayOrientations.Landscape:
 						case DisplayOrientations.LandscapeFlipped:
@@ -642,8 +642,8 @@ namespace SeldaLor.Utilities
 				// Splits CurrentApp.LinkUri on slashes and returns the first segment starting with
 				// 9; with no such segment it returns an empty string. It is read on each access,
 				// not cached.
-				var storeUrl = CurrentApp.LinkUri.ToString().Split('/');
-				foreach (var s in storeUrl)
+				var segments = CurrentApp.LinkUri.ToString().Split('/');
+				foreach (var s in segments)
 				{
 					if (s.StartsWith("9"))
 					{

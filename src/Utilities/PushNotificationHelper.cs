@@ -24,11 +24,11 @@ namespace SeldaLor.Utilities
         {
             try
             {
-                var pc = await PushNotificationChannelManager.CreatePushNotificationChannelForApplicationAsync();
+                var channel = await PushNotificationChannelManager.CreatePushNotificationChannelForApplicationAsync();
                 // Because the handler is attached here, incoming toasts are shown only after
                 // GetPushUriAsync has succeeded at least once.
-                pc.PushNotificationReceived += PushChannel_PushNotificationReceived;
-                return pc.Uri;
+                channel.PushNotificationReceived += PushChannel_PushNotificationReceived;
+                return channel.Uri;
             }
             catch
             {

@@ -54,11 +54,11 @@ namespace SeldaLor.Services.Apis
                 if (string.IsNullOrEmpty(pfn))
                     return false;
 
-                string strRoaming = ApplicationData.Current.LocalFolder.Path;
+                string localFolderPath = ApplicationData.Current.LocalFolder.Path;
                 // Strips two trailing path segments: for a LocalFolder path
                 // ...\Packages\Self\LocalState, strAppPfile is ...\Packages\Self and strPkgFile is
                 // ...\Packages\ with its trailing backslash, ready for pfn to be appended.
-                string strAppPfile = strRoaming.Substring(0, strRoaming.LastIndexOf("\\", System.StringComparison.OrdinalIgnoreCase));
+                string strAppPfile = localFolderPath.Substring(0, localFolderPath.LastIndexOf("\\", System.StringComparison.OrdinalIgnoreCase));
                 string strPkgFile = strAppPfile.Substring(0, strAppPfile.LastIndexOf("\\", System.StringComparison.OrdinalIgnoreCase) + 1);
                 // Called only for its exception: it throws when the folder is missing, and its
                 // returned list is ignored.
@@ -172,8 +172,8 @@ namespace SeldaLor.Services.Apis
         /// </summary>
         static bool DetectCore(string path, string url) {
             try {
-                string actial = string.Format(path, url);
-                System.IO.Directory.GetDirectories(actial);
+                string actualPath = string.Format(path, url);
+                System.IO.Directory.GetDirectories(actualPath);
 
                 return true;
             }

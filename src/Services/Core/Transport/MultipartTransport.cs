@@ -49,17 +49,17 @@ namespace SeldaLor.Services.Core.Transport
                         }
                     }
                     var multipartFormData = new HttpMultipartFormDataContent();
-                    foreach (var obj in MultipartParameters)
+                    foreach (var parameter in MultipartParameters)
                     {
                         // Items of any other MultipartParameter type are skipped without error.
-                        if (obj is StringParameter)
+                        if (parameter is StringParameter)
                         {
-                            var p = (StringParameter)obj;
+                            var p = (StringParameter)parameter;
                             multipartFormData.Add(new HttpStringContent(p.Value), p.Key);
                         }
-                        else if (obj is StreamParameter)
+                        else if (parameter is StreamParameter)
                         {
-                            var p = (StreamParameter)obj;
+                            var p = (StreamParameter)parameter;
                             // Stream parts are added with their FileName as the part's file name.
                             multipartFormData.Add(new HttpStreamContent(p.Value), p.Key, p.FileName);
                         }
@@ -128,8 +128,8 @@ namespace SeldaLor.Services.Core.Transport
             sb.Append("_=");
             // Ticks of the current UTC time, formatted with the invariant culture, give each URL a
             // time-based value.
-            var sub = DateTime.UtcNow.Ticks.ToString(System.Globalization.CultureInfo.InvariantCulture);
-            sb.Append(sub);
+            var ticks = DateTime.UtcNow.Ticks.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            sb.Append(ticks);
             return sb.ToString();
         }
     }
