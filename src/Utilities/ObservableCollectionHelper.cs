@@ -24,13 +24,13 @@ namespace SeldaLor.Utilities
         {
             // OrderBy is a stable sort, so items with equal keys keep their current relative
             // order.
-            var groups = collection.OrderBy(keySelector).ToList();
-            for (var i = 0; i < groups.Count; i++)
+            var sorted = collection.OrderBy(keySelector).ToList();
+            for (var i = 0; i < sorted.Count; i++)
             {
                 // After step i, positions 0 to i match the sorted list; e.g. [c,a,b] moves a to 0,
                 // giving [a,c,b], then b to 1, giving [a,b,c]. The search starts at i, so an equal
                 // item already placed stays.
-                collection.Move(collection.ToList().IndexOf(groups[i], i), i);
+                collection.Move(collection.ToList().IndexOf(sorted[i], i), i);
             }
         }
     }
