@@ -38,8 +38,7 @@ namespace SeldaLor.Services.Apis
         {
             // ConfigureAwait(false) lets the continuation run off the caller's synchronization
             // context, and nothing after it here touches UI. The caller's own await still resumes
-            // on its context. Account and password are both strings, so swapping them still
-            // compiles.
+            // on its context.
             return await MServiceManager.GetService<AuthenticationService>().SignInAsync(this, account, password).ConfigureAwait(false);
         }
 
@@ -142,7 +141,6 @@ namespace SeldaLor.Services.Apis
         /// <returns></returns>
         public async Task<ServiceResult> BindPhoneAndSignInAsync(string phone, string code)
         {
-            // Phone and code are both strings in that order, so swapping them still compiles.
             return await MServiceManager.GetService<AuthenticationService>().BindPhoneAndSignInAsync(this, phone, code).ConfigureAwait(false);
         }
 
@@ -200,8 +198,6 @@ namespace SeldaLor.Services.Apis
         /// <returns></returns>
         public async Task<ServiceResult> IsRatingReviewAsync(string appKey, string userId)
         {
-            // Both identifiers are strings, so passing them in the wrong order compiles and goes
-            // unnoticed here.
             return await MServiceManager.GetService<AuthenticationService>().IsRatingReviewAsync(this, appKey, userId).ConfigureAwait(false);
         }
     }

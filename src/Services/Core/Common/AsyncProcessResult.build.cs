@@ -1,6 +1,7 @@
 /*
- * Declares the result type that the payment and sharing asynchronous operations return. It also
- * declares a static interface, usable only by that type, which exposes a read-only SuccessResult.
+ * Declares AsyncProcessResult, whose body is ServiceResult, the result type that the payment and
+ * sharing asynchronous operations return. It also declares a static interface, usable only by
+ * that type, which exposes a read-only SuccessResult.
  */
 using System;
 using System.Runtime.CompilerServices;
