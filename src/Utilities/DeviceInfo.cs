@@ -373,11 +373,11 @@ namespace SeldaLor.Utilities
 		{
 			if (ulong.TryParse(AnalyticsInfo.VersionInfo.DeviceFamilyVersion, out ulong v))
 			{
-				var v1 = (v & 0xffff000000000000L) >> 48;
-				var v2 = (v & 0x0000ffff00000000L) >> 32;
-				var v3 = (v & 0x00000000ffff0000L) >> 16;
-				var v4 = v & 0x000000000000ffffL;
-				OsVersion = $"{v1}.{v2}.{v3}.{v4}";
+				var major = (v & 0xffff000000000000L) >> 48;
+				var minor = (v & 0x0000ffff00000000L) >> 32;
+				var build = (v & 0x00000000ffff0000L) >> 16;
+				var revision = v & 0x000000000000ffffL;
+				OsVersion = $"{major}.{minor}.{build}.{revision}";
 			}
 			else // 本地返回的是字符串，这样子适配处理一下
 			{
