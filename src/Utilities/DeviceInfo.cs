@@ -474,8 +474,7 @@ namespace SeldaLor.Utilities
 				// The start is just past the Packages\ marker and the length runs up to
 				// \LocalState; a missing marker can give invalid bounds, and the swallowed
 				// exception leaves both properties null.
-				var str = localFolderPath.Substring(index1 + beg.Length, index2 - index1 - beg.Length);
-				AppUrl = str;
+				AppUrl = localFolderPath.Substring(index1 + beg.Length, index2 - index1 - beg.Length);
 
 				// Replace substitutes every occurrence of the folder name, so the name appearing
 				// elsewhere in the path would also become {0}.
