@@ -373,11 +373,11 @@ namespace SeldaLor.Utilities
 		{
 			if (ulong.TryParse(AnalyticsInfo.VersionInfo.DeviceFamilyVersion, out ulong v))
 			{
-				var v1 = (v & 0xffff000000000000L) >> 48;
-				var v2 = (v & 0x0000ffff00000000L) >> 32;
-				var v3 = (v & 0x00000000ffff0000L) >> 16;
-				var v4 = v & 0x000000000000ffffL;
-				OsVersion = $"{v1}.{v2}.{v3}.{v4}";
+				var major = (v & 0xffff000000000000L) >> 48;
+				var minor = (v & 0x0000ffff00000000L) >> 32;
+				var build = (v & 0x00000000ffff0000L) >> 16;
+				var revision = v & 0x000000000000ffffL;
+				OsVersion = $"{major}.{minor}.{build}.{revision}";
 			}
 			else // 本地返回的是字符串，这样子适配处理一下
 			{
@@ -474,8 +474,7 @@ namespace SeldaLor.Utilities
 				// The start is just past the Packages\ marker and the length runs up to
 				// \LocalState; a missing marker can give invalid bounds, and the swallowed
 				// exception leaves both properties null.
-				var str = localFolderPath.Substring(index1 + beg.Length, index2 - index1 - beg.Length);
-				AppUrl = str;
+				AppUrl = localFolderPath.Substring(index1 + beg.Length, index2 - index1 - beg.Length);
 
 				// Replace substitutes every occurrence of the folder name, so the name appearing
 				// elsewhere in the path would also become {0}.
@@ -507,16 +506,16 @@ namespace SeldaLor.Utilities
 		/// </summary>
 		private string MapLanguage(string language)
 		{
-			foreach (var i in DefaultUiLanguageList)
+			foreach (var languageItem in DefaultUiLanguageList)
 			{
 				// Skips empty groups, whose FirstOrDefault would return null.
-				if (i.LanguageCodes.Any())
+				if (languageItem.LanguageCodes.Any())
 				{
-					foreach (var j in i.LanguageCodes)
+					foreach (var code in languageItem.LanguageCodes)
 					{
-						if (j.ToLower() == language.ToLower())
+						if (code.ToLower() == language.ToLower())
 						{
-							return i.LanguageCodes.FirstOrDefault();
+							return languageItem.LanguageCodes.FirstOrDefault();
 						}
 					}
 				}
@@ -545,9 +544,9 @@ namespace SeldaLor.Utilities
 		{
 			await CoreApplication.MainView.CoreWindow.Dispatcher.RunAsync(CoreDispatcherPriority.Normal, () =>
 			{
-				DisplayInformation dpi = DisplayInformation.GetForCurrentView();
+				DisplayInformation displayInfo = DisplayInformation.GetForCurrentView();
 				// RawPixelsPerViewPixel, e.g. 1.5 when the display is scaled to 150%.
-				Info.ScaleFactor = dpi.RawPixelsPerViewPixel;
+				Info.ScaleFactor = displayInfo.RawPixelsPerViewPixel;
 
 				if (Info.DeviceFamily == DeviceType.Mobile)
 				{
@@ -555,7 +554,7 @@ namespace SeldaLor.Utilities
 					// Portrait and None store the bounds width as ViewHeight and the height as
 					// ViewWidth, the reverse of landscape; an orientation outside these cases
 					// keeps the previous values.
-					switch (dpi.CurrentOrientation)
+					switch (displayInfo.CurrentOrientation)
 					{
 						case DisplayOrientations.Landscape:
 						case DisplayOrientations.LandscapeFlipped:
@@ -642,8 +641,8 @@ namespace SeldaLor.Utilities
 				// Splits CurrentApp.LinkUri on slashes and returns the first segment starting with
 				// 9; with no such segment it returns an empty string. It is read on each access,
 				// not cached.
-				var storeUrl = CurrentApp.LinkUri.ToString().Split('/');
-				foreach (var s in storeUrl)
+				var segments = CurrentApp.LinkUri.ToString().Split('/');
+				foreach (var s in segments)
 				{
 					if (s.StartsWith("9"))
 					{

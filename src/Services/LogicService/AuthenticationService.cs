@@ -259,10 +259,10 @@ namespace SeldaLor.Services.LogicService
                     var xmlSerializer = new XmlSerializer(typeof(SimpleResult));
                     using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(xml)))
                     {
-                        if (xmlSerializer.Deserialize(stream) is SimpleResult unit)
+                        if (xmlSerializer.Deserialize(stream) is SimpleResult simpleResult)
                         {
-                            result.ErrorCode = unit.Result.ToLower() == "success" ? (int)MErrorCode.Success : (int)MErrorCode.OtherProblem;
-                            result.ErrorMessage = unit.ErrMsg;
+                            result.ErrorCode = simpleResult.Result.ToLower() == "success" ? (int)MErrorCode.Success : (int)MErrorCode.OtherProblem;
+                            result.ErrorMessage = simpleResult.ErrMsg;
                         }
                     }
                 }
@@ -289,7 +289,7 @@ namespace SeldaLor.Services.LogicService
             transport.Parameters.Add("phonenumber", phone);
             transport.TryAddTokenParameter();
             transport.TryAddSignParameter();
-            return await transport.RequestAsync(); ;
+            return await transport.RequestAsync();
         }
 
         private ServiceResult ParseGetCode(MTransport transport, object target)

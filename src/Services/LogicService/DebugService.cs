@@ -44,16 +44,14 @@ namespace SeldaLor.Services.LogicService
             // this request.
             transport.Parameters.Add("flag", eventName);
 
-            var result = await transport.RequestAsync();
-
-            return result;
+            return await transport.RequestAsync();
         }
 
         ServiceResult ParseSetEventPoint(MTransport transport, object target)
         {
             var result = new ServiceResult();
 
-            if (target is string x && !string.IsNullOrEmpty(x))
+            if (target is string text && !string.IsNullOrEmpty(text))
             {
 
             }
@@ -84,16 +82,14 @@ namespace SeldaLor.Services.LogicService
             transport.ContentParameters.Add("debugType", "debug");
             transport.ContentParameters.Add("error", logs);
 
-            var result = await transport.RequestAsync();
-
-            return result;
+            return await transport.RequestAsync();
         }
 
         ServiceResult ParseUploadLogs(MTransport transport, object target)
         {
             var result = new ServiceResult();
 
-            if (target is string x && !string.IsNullOrEmpty(x))
+            if (target is string text && !string.IsNullOrEmpty(text))
             {
 
             }

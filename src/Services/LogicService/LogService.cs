@@ -45,9 +45,7 @@ namespace SeldaLor.Services.LogicService
 
             transport.TryAddSignParameter();
 
-            var result = await transport.RequestAsync();
-
-            return result;
+            return await transport.RequestAsync();
         }
 
         ServiceResult ParseTrackEvent(MTransport transport, object target)
@@ -55,10 +53,10 @@ namespace SeldaLor.Services.LogicService
             var result = new ServiceResult();
 
             // A null, non-string or empty reply leaves the default ServiceResult.
-            if (target is string x && !string.IsNullOrEmpty(x))
+            if (target is string text && !string.IsNullOrEmpty(text))
             {
                 var serializer = new DataContractJsonSerializer(typeof(CommonResult));
-                var bytes = Encoding.UTF8.GetBytes(x);
+                var bytes = Encoding.UTF8.GetBytes(text);
 
                 using (var stream = new MemoryStream(bytes))
                 {
@@ -66,7 +64,7 @@ namespace SeldaLor.Services.LogicService
                     {
                         // Code "0" maps to ErrorCode 0. Any other code, including a missing one,
                         // maps to 16777215, and the server message is kept either way.
-                        result.ErrorCode = trackEventResponse.Code == "0" ? 0 : 16777215;
+                        result.ErrorCode = trackEventResponse.Code == "0" ? 0 : (int)MErrorCode.OtherProblem;
                         result.ErrorMessage = trackEventResponse.Message;
                     }
                 }
